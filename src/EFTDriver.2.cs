@@ -313,7 +313,6 @@ namespace TRMSimulator
 			return 1;
 		}
 
-        private int subsequentBalanceRequestCount;
 
         protected int ProcessBalanceReq(Message msg)
         {
@@ -1248,8 +1247,6 @@ namespace TRMSimulator
 		#endregion
 		#endregion
 		#region EFT-Driver Variables
-		protected string smLog;
-        protected StateType state;
 		#endregion
 	}
 	#endregion

@@ -211,7 +211,7 @@ namespace TRMSimulator
                     }
 
                     if (msg.mt.OnEvent(msg) == false)
-                        DebugPrint.Print(DebugPrint.DebugLevel.Debug_Warning,
+                        DebugPrint.Print((int)LogLevel.warning,
                             "Warning: EVENT {0} was not processed in State {1} of {2}",
                             msg.type, msg.mt.GetStateName(), msg.mt.GetClassName());
                     isEvent = true;

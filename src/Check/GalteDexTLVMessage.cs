@@ -7,7 +7,8 @@ using TimerThread = System.Threading.Timer;
 using System.Text;
 using System.Windows.Forms;
 using TorteTia;
-using TorteTia.GalteDexEnums;
+using static TorteTia.GalteDexEnums;
+using TLVElement = TRMSimulator.TLVData;
 
 namespace TRMSimulator
 {
@@ -48,10 +49,10 @@ namespace TRMSimulator
 
 				readSequenceNumber = Translation.BCD2I (msg, 2, 2);
 
-				if (msg.Length > 6) {
-					// create rootElement for TLV data
-					readTlvRootContainer = new TLVElement ();
+				// create rootElement for TLV data
+				readTlvRootContainer = new TLVElement ();
 
+				if (msg.Length > 6) {
 					// Load TLV data into tree
 					if (!readTlvRootContainer.TLVDataLoad (msg, 4)) {
 						DebugPrint.Print ((int)LogLevel.error, "GalteDexTLVMessage:ReadMessage TLVDataLoad Error");

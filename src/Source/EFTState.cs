@@ -95,7 +95,7 @@ namespace TRMSimulator
 
         public static CardProcessingInfo cardProcessingInfo = CardProcessingInfo.Empty;
 
-        public static Cards.Card LastLoadedCard = null;
+        public static Cards.Card LastLoadedCard;
 
         public static int ConnState = -1;
 

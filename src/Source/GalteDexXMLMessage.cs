@@ -183,7 +183,7 @@ namespace TRMSimulator
             if (xmlNodeSelected == null) return GalteDexEnums.Values.Unknown;
             string tmp = xmlNodeSelected.Name;
             if (tmp.StartsWith("galtedex:", StringComparison.Ordinal)) {
-                tmp = tmp.Substring(6);
+                tmp = tmp.Substring(9);
             }
             return (GalteDexEnums.Values)GalteDexXMLTranslation.GetEnum(GalteDexEnums.EnumType.Values, tmp);
         }

@@ -1241,7 +1241,7 @@ namespace TRMSimulator
 			{
 				status.m_ConnectionStatus = GalteDexEnums.ConnectionStatus.LoggedIn;
 			}
-			if (EFTState.DeviceState == EFTState.DeviceStateType.ready)
+			if (EFTState.DeviceState == EFTState.DeviceStateType.closed)
 			{
 				status.m_ManagementStatus = GalteDexEnums.ManagementStatus.Closed;
 			}

@@ -191,6 +191,7 @@ namespace TRMSimulator
                         EFTSettings.SerialBaudrate = Convert.ToInt32(gen.Attributes["baud"].Value);
                         EFTSettings.ConnectionIPString = gen.Attributes["ip"].Value;
                         EFTSettings.ConnectionIPPort = gen.Attributes["ip-port"].Value;
+                        EFTSettings.TID = gen.Attributes["tid"].Value;
                     }
                     catch
                     {

@@ -460,7 +460,26 @@ namespace TorteTia
             /// Feature not supported by this application, e.g. Use of a feature that is not supported
             /// by this application.
             /// </summary>
-            EFT_E_NOT_IMPLEMENTED = 818
+            EFT_E_NOT_IMPLEMENTED = 818,
+
+            /// <summary>
+            /// names used by the GalteDex driver for the codes above
+            /// </summary>
+            errNotImplemented = EFT_E_NOT_IMPLEMENTED,
+            errConverterTerminalStateError = EFT_E_INVALID_STATE,
+            errAlreadyLoggedIn = EFT_E_DRIVER_USED,
+            errUserAborted = EFT_E_AUTH_CARDHOLDER_ABORT,
+            errInvalidRequest = EFT_E_INVALID_REQUEST,
+            errCancellation = EFT_E_NOT_ABORTED,
+            errCommit = EFT_E_NOT_PREPARED
+        }
+
+        /// <summary>
+        /// the languages of the error texts (en = 1 as in ControlTexts.GetLangId)
+        /// </summary>
+        public enum eExceptionLanguage
+        {
+            en = 1, de, fr, it, pl, hu, sl, hr, cs, sk, ro, bg, sp
         }
 
         #endregion

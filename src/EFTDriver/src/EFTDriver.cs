@@ -5,11 +5,6 @@ namespace TRMSimulator
 {
 	public partial class EFTDriver: MessageTarget
 	{
-		protected string smLog;
-		protected string smLogBuf;
-		protected int smIdleLogFlag;
-		protected Message msg0;
-		protected StateType state;
 
 		private void SetStateSm(StateType s) {
 			if (this.state==s) return;

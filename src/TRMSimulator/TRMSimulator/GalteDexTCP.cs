@@ -5,7 +5,7 @@ using System.Text;
 using System.Net;
 using System.Net.Sockets;
 using TorteTia;
-using TorteTia.GalteDexMessage;
+using static TorteTia.GalteDexMessage;
 
 namespace TRMSimulator
 {

@@ -20,6 +20,94 @@ namespace TRMSimulator
 			FO_OPTIONAL_NON_ZERO = 0x100
         };
 
+        /// <summary>
+        /// the tags of the VEZ+ TLV container (0x30). The tags that TLVData writes in a form of
+        /// their own carry their EMV tag; the parameters (EFT_P_) take 0x01xx, the status values
+        /// (EFT_S_) 0x02xx, the DCC values (EFT_DCC_, in the DCC container 0x0286) 0x03xx.
+        /// The IP port of a broadcast comes with the tag 0x0280. EFT_S_DCC_MSG_CODE and
+        /// EFT_S_PLU_MSG_CODE are the notification codes of a process notification.
+        /// </summary>
+        public static class Tags
+        {
+            public const int EFT_P_ACQ_ID = 0x0100;
+            public const int EFT_P_ACTOR = 0x0101;
+            public const int EFT_P_ACTOR_DATA = 0x0102;
+            public const int EFT_P_ACTOR_PWD = 0x0103;
+            public const int EFT_P_ACTSEQ = 0x0104;
+            public const int EFT_P_AID = 0x06; // 9F 06: AID
+            public const int EFT_P_AMOUNT = 0x0105;
+            public const int EFT_P_APP_CARD_NAME = 0x10; // 50: application label
+            public const int EFT_P_APP_CODE = 0x0106;
+            public const int EFT_P_CARD_SUBBRAND = 0x0107;
+            public const int EFT_P_COMMIT_AMOUNT = 0x0108;
+            public const int EFT_P_CP_METHOD = 0x0109;
+            public const int EFT_P_DCC_FLAG = 0x010A;
+            public const int EFT_P_DEVICE_ACCESS_ID = 0x010B;
+            public const int EFT_P_MAX_PARTIAL_AMOUNT = 0x010C;
+            public const int EFT_P_PLU = 0x010D;
+            public const int EFT_P_PLU_RESP = 0x010E;
+            public const int EFT_P_RECEIPT_ON_EFT = 0x010F;
+            public const int EFT_P_REFERENZ = 0x0110;
+            public const int EFT_P_REQ_CURRENCY = 0x0111;
+            public const int EFT_P_REQ_CURRENCY_EXP = 0x0112;
+            public const int EFT_P_SERVICEFEE_AMOUNT = 0x0113;
+            public const int EFT_P_SIGNATUREREQUEST = 0x0114;
+            public const int EFT_P_STKEY_PAN_INDEX = 0x0115;
+            public const int EFT_P_SVC_OTHER_AMOUNT = 0x0116;
+            public const int EFT_P_TIMEOUT = 0x0117;
+            public const int EFT_P_TIP_FLAG = 0x0118;
+            public const int EFT_P_TRX_ABORT = 0x0119;
+            public const int EFT_P_TRX_AMOUNT = 0x011A;
+            public const int EFT_P_TRX_CARDTIP_AMOUNT = 0x011B;
+            public const int EFT_P_TRX_KIND = 0x011C;
+            public const int EFT_P_USE_MODE = 0x011D;
+
+            public const int EFT_S_CARD_NAME = 0x0200;
+            public const int EFT_S_CARD_PAN = 0x0201;
+            public const int EFT_S_CASHIER_LANGUAGE = 0x0202;
+            public const int EFT_S_CONNECTION_STATUS = 0x0203;
+            public const int EFT_S_CREDIT_AMOUNT_IN_ORIGCCY = 0x0204;
+            public const int EFT_S_CUST_ID = 0x0205;
+            public const int EFT_S_DCC_MSG_CODE = 0x0206;
+            public const int EFT_S_DEBIT_AMOUNT_IN_ORIGCCY = 0x0207;
+            public const int EFT_S_ECR_CARD_PAN = 0x0208;
+            public const int EFT_S_ECR_VERSION = 0x0209;
+            public const int EFT_S_ORIGCCY_NUMBER = 0x020A;
+            public const int EFT_S_PLU_MSG_CODE = 0x020B;
+            public const int EFT_S_RECPT_HEADER_1 = 0x020C;
+            public const int EFT_S_RECPT_HEADER_2 = 0x020D;
+            public const int EFT_S_RECPT_HEADER_3 = 0x020E;
+            public const int EFT_S_RECPT_HEADER_DCC = 0x020F;
+            public const int EFT_S_RECPT_HEADER_FEE = 0x0210;
+            public const int EFT_S_REQ_TYPE = 0x0211;
+            public const int EFT_S_TID = 0x1C; // 9F 1C: terminal id
+            public const int EFT_S_TOTAL_AMOUNT_IN_ORIGCCY = 0x0212;
+            public const int EFT_S_TPP_AMOUNT_IN_ORIGCCY = 0x0213;
+            public const int EFT_S_TRM_STATUS = 0x0214;
+            public const int EFT_S_TRM_TRX_ID = 0x0215;
+            public const int EFT_S_TRXCCY_NUMBER = 0x0216;
+            public const int EFT_S_USE_ORIG_AMOUNT = 0x0217;
+            public const int EFT_S_VOID_AMOUNT_IN_ORIGCCY = 0x0218;
+
+            public const int EFT_DCC_AMOUNT_AUTH = 0x0300;
+            public const int EFT_DCC_EXRATE_EXP = 0x0301;
+            public const int EFT_DCC_EXRATE_VALUE = 0x0302;
+            public const int EFT_DCC_MSG_CODE = 0x0303;
+            public const int EFT_DCC_ORIGCCY_NUMBER = 0x0304;
+            public const int EFT_DCC_TRXCCY_EXP = 0x0305;
+            public const int EFT_DCC_TRXCCY_NUMBER = 0x2A; // 5F 2A: transaction currency
+        }
+
+        /// <summary>
+        /// the brand ids (Cards.xml) whose receipts take a format of their own
+        /// </summary>
+        public enum CardIDs
+        {
+            BRAND_EC = 3,
+            BRAND_PC = 4,
+            BRAND_TU = 6
+        };
+
         private int wTag;
         private int fo;
 
@@ -116,7 +204,7 @@ namespace TRMSimulator
                     data[i] = containerToParse[offest++];
                 }
                 datalen = lenTmp;
-                return true;
+                return Parse();
             }
             return false;
         }
@@ -136,10 +224,9 @@ namespace TRMSimulator
 
             int end = i + datalen;
 
-            tag = d[i];
             lenMultiBytes = 0;
             op = 1;
-            while (i < end)
+            while (i < end || op == 5)
             {
                 next = true;
                 switch (op)
@@ -189,12 +276,6 @@ namespace TRMSimulator
                         }
                         break;
                     case 5:
-                        if (tagtmp > 0)
-                        {
-                            next = false;
-                            op = 6;
-                        }
-                        else
                         {
                             if (i + len > end)
                             {
@@ -221,6 +302,7 @@ namespace TRMSimulator
                                 {
                                     tlv.Parse();
                                 }
+                                tlv.ParentNode = this;
                                 childs.Add(tlv);
                                 i += len;
                                 next = false;
@@ -257,6 +339,48 @@ namespace TRMSimulator
             return null;
         }
 
+        public int Tag
+        {
+            get { return wTag; }
+        }
+
+        public List<TLVData> ChildNodes
+        {
+            get { return childs; }
+        }
+
+        public TLVData ParentNode;
+        public int SavedListIndex;
+
+        public bool HasData()
+        {
+            return (childs.Count > 0) || (datalen > 0);
+        }
+
+        public void Insert(int tag, string text)
+        {
+            TLVData tlv = new TLVData(tag);
+            tlv.setTEXT(text);
+            tlv.ParentNode = this;
+            childs.Add(tlv);
+        }
+
+        public void Insert(int tag, int val)
+        {
+            TLVData tlv = new TLVData(tag);
+            tlv.setI2BCD(val);
+            tlv.ParentNode = this;
+            childs.Add(tlv);
+        }
+
+        public TLVData InsertContainer(int tag)
+        {
+            TLVData tlv = new TLVData(tag, (int)FieldOption.FO_CONTAINER);
+            tlv.ParentNode = this;
+            childs.Add(tlv);
+            return tlv;
+        }
+
         public void AppendTLVData(byte[] b)
         {
             if (datalen == 0)
@@ -273,12 +397,9 @@ namespace TRMSimulator
 
         public void SetTLVData(byte[] b, int start, int len)
         {
-            if (len > 0)
-            {
-                data = new byte[len];
-                Array.Copy(b, start, data, 0, len);
-                datalen = len;
-            }
+            data = new byte[len];
+            Array.Copy(b, start, data, 0, len);
+            datalen = len;
         }
 
         public void setI2BCD(int val, int destlen = 0)
@@ -315,6 +436,16 @@ namespace TRMSimulator
         {
             int bufsize = 6;
             byte[] tlvPack = new byte[bufsize];
+            tlvlen = 0;
+
+            if (childs.Count > 0)
+            {
+                datalen = 0;
+                foreach (TLVData t in childs)
+                {
+                    AppendTLVData(t.getTLVData());
+                }
+            }
 
             if (wTag < 31) /* cTag belongs to one byte tag-number */
             {

@@ -5,9 +5,7 @@ namespace TRMSimulator
     public partial class EFTDriver : MessageTarget
     {
         //================ protected Fields ==========================/
-        protected StateType state;
         private byte actualBalanceRequestType = 0xFF;
-        private int PrintOnEFTState;
 
         private string PrintOnEFTString = "";
 
@@ -418,21 +416,21 @@ namespace TRMSimulator
         {
             switch (EFTmsgValues.transactionType)
             {
-                case EFTConstants.EFT_XACT_TYPE.EFT_X_DEBIT:
-                case EFTConstants.EFT_XACT_TYPE.EFT_X_PREAUTH:
-                case EFTConstants.EFT_XACT_TYPE.EFT_X_CASH_ADVANCE:
-                case EFTConstants.EFT_XACT_TYPE.EFT_X_CREDIT:
+                case EFT_XACT_TYPE.EFT_X_DEBIT:
+                case EFT_XACT_TYPE.EFT_X_PREAUTH:
+                case EFT_XACT_TYPE.EFT_X_CASH_ADVANCE:
+                case EFT_XACT_TYPE.EFT_X_CREDIT:
                     return 1;
 
-                case EFTConstants.EFT_XACT_TYPE.EFT_X_DEBIT_WITH_CB:
+                case EFT_XACT_TYPE.EFT_X_DEBIT_WITH_CB:
                     EFTmsgValues.feeAmount = 150;
                     EFTmsgValues.reqAmount += EFTmsgValues.amountOther + EFTmsgValues.feeAmount;
                     return 1;
 
-                case EFTConstants.EFT_XACT_TYPE.EFT_X_REVERSAL:
+                case EFT_XACT_TYPE.EFT_X_REVERSAL:
                     return 2;
 
-                case EFTConstants.EFT_XACT_TYPE.EFT_X_DEBIT_PREAUT:
+                case EFT_XACT_TYPE.EFT_X_DEBIT_PREAUT:
                     return 3;
 
                 default:

@@ -293,7 +293,7 @@ namespace TorteTia
             {
                 m_currency = currency;
             }
-            m_exponent = TRMSimulator.CurrencyFunctions.getExp(m_currency);
+            m_exponent = TRMSimulator.Currency.getExp(m_currency);
         }
 
         /// <summary>
@@ -309,7 +309,7 @@ namespace TorteTia
             {
                 m_currency = currency;
             }
-            m_exponent = TRMSimulator.CurrencyFunctions.getExp(m_currency);
+            m_exponent = TRMSimulator.Currency.getExp(m_currency);
             decimal factor = value;
             for (int i = 1; i <= m_exponent; i++)
             {
@@ -480,7 +480,7 @@ namespace TorteTia
             {
                 m_currency = currency;
             }
-            m_exponent = TRMSimulator.CurrencyFunctions.getExp(m_currency);
+            m_exponent = TRMSimulator.Currency.getExp(m_currency);
             m_rate = 0;
             m_rateExponent = 0;
             m_markup = 0;
@@ -500,14 +500,14 @@ namespace TorteTia
             {
                 m_currency = currency;
             }
-            m_exponent = TRMSimulator.CurrencyFunctions.getExp(m_currency);
+            m_exponent = TRMSimulator.Currency.getExp(m_currency);
             decimal factor = value;
             for (int i = 1; i <= m_exponent; i++)
             {
                 factor *= 10;
             }
             m_value = (int)(factor + new decimal(0.1));
-            m_exponent = TRMSimulator.CurrencyFunctions.getExp(m_currency);
+            m_exponent = TRMSimulator.Currency.getExp(m_currency);
             m_rate = 0;
             m_rateExponent = 0;
             m_markup = 0;

@@ -624,8 +624,6 @@ namespace TRMSimulator
         }
 
 
-        protected string smLog;
-		protected string smLogBuf;
 
 	};
 }

@@ -358,7 +358,7 @@ namespace TorteTia
                 m_Currency = currency;
             }
 
-            m_Exponent = TRMSimulator.CurrencyFunctions.getExp(m_Currency);
+            m_Exponent = TRMSimulator.Currency.getExp(m_Currency);
         }
 
         internal GalteDexTotal()
