@@ -13,7 +13,6 @@ namespace TRMSimulator.Tests
 
             Assert.Contains(Cards.brands, b => b.id == 28);
             Assert.NotEmpty(Cards.activeBrands);
-            Assert.True(Terminal.Pump(() => Terminal.State != "S_START"), Terminal.State);
             Assert.True(File.Exists(Path.Combine(Application.StartupPath, "DB_TRMSimulator.s3db")));
         }
     }

@@ -181,6 +181,7 @@ namespace TRMSimulator
 
 		public override bool ReadContainerUp ()
 		{
+			tlvNodeSelected = readTlvContainer;
 			readTlvContainer = readTlvContainer.ParentNode;
 			iterator = readTlvContainer.SavedListIndex;
 			return true;

@@ -135,6 +135,7 @@ namespace TRMSimulator
         public static void LoadCard(Cards.Card loadingCard, bool bPIN, string aLanguage, string aCurrency)
         {
             loadedCard = loadingCard;
+            LastLoadedCard = loadingCard;
             ReaderState = ReaderStateType.loaded;
             bPINrerquired = bPIN;
             cardLanguage = aLanguage;

@@ -243,6 +243,7 @@ namespace TRMSimulator
 							{
 								return false;
 							}
+							CancelAccepted(msg);
 							return true;
 						case MessageType.EFT_M_XACT_ERROR:
 							if((rc = ProcessHandler(HandlerType.eSendXactRejected, msg)) <= 0)
@@ -325,6 +326,7 @@ namespace TRMSimulator
 							{
 								return false;
 							}
+							CancelAccepted(msg);
 							SetStateSm(StateType.S_XACT_CANCELLED);
 							return true;
 						
@@ -383,6 +385,7 @@ namespace TRMSimulator
 							{
 								return false;
 							}
+							CancelAccepted(msg);
 							SetStateSm(StateType.S_XACT_CANCELLED);
 							return true;
 						
@@ -1102,7 +1105,7 @@ namespace TRMSimulator
 			galtedexMessage.PrepareResponse(
 				galtedexMessage.readFunctionGroup,
 				galtedexMessage.readFunction,
-				runningCommandMsgSeqNr,
+				galtedexMessage.readSequenceNumber,
 				ConvertExp((int) SIXeftException.ExceptionCodes.errConverterTerminalStateError)
 			);
 			galtedexMessage.InsertString(GalteDexEnums.Values.ErrorMessage, "LoggedOut: not allowed");
@@ -1117,7 +1120,7 @@ namespace TRMSimulator
 				galtedexMessage.PrepareResponse(
 					GalteDexEnums.FunctionGroup.Admin,
 					(int) GalteDexEnums.AdminFunctions.Login,
-					runningCommandMsgSeqNr,
+					galtedexMessage.readSequenceNumber,
 					ConvertExp((int) SIXeftException.ExceptionCodes.errAlreadyLoggedIn)
 				);
 				galtedexMessage.InsertString(GalteDexEnums.Values.ErrorMessage, "alread Loggedin with other PosId");
@@ -1125,10 +1128,11 @@ namespace TRMSimulator
 				return 0;
 			}
 			this.actualPosId = this.loginPosId;
+			new GalteDexFeatures(1, 1);	// the terminal's features for this session (GalteDexCValue.EFTFeatures)
 			galtedexMessage.PrepareResponse(
 				GalteDexEnums.FunctionGroup.Admin,
 				(int) GalteDexEnums.AdminFunctions.Login,
-				runningCommandMsgSeqNr,
+				galtedexMessage.readSequenceNumber,
 				0
 			);
 			galtedexMessage.InsertString(GalteDexEnums.Values.TerminalId, EFTSettings.TID);
@@ -1141,7 +1145,7 @@ namespace TRMSimulator
 			galtedexMessage.PrepareResponse(
 				GalteDexEnums.FunctionGroup.Admin,
 				(int) GalteDexEnums.AdminFunctions.Logout,
-				runningCommandMsgSeqNr,
+				galtedexMessage.readSequenceNumber,
 				0
 			);
 			Globals.galtedexPort.SendMessage(galtedexMessage.FinishResponseMessage());
@@ -1444,7 +1448,7 @@ namespace TRMSimulator
 			galtedexMessage.PrepareResponse(
 				GalteDexEnums.FunctionGroup.NonFinTransaction,
 				(int) GalteDexEnums.NonFinTransactionFunctions.Cancel,
-				runningCommandMsgSeqNr,
+				galtedexMessage.readSequenceNumber,
 				ConvertExp((int) SIXeftException.ExceptionCodes.errCancellation)
 			);
 			galtedexMessage.InsertString(GalteDexEnums.Values.ErrorMessage, "Cancel Rejected");
@@ -1457,7 +1461,7 @@ namespace TRMSimulator
 			galtedexMessage.PrepareResponse(
 				GalteDexEnums.FunctionGroup.NonFinTransaction,
 				(int) GalteDexEnums.NonFinTransactionFunctions.Cancel,
-				runningCommandMsgSeqNr,
+				galtedexMessage.readSequenceNumber,
 				0
 			);
 			Globals.galtedexPort.SendMessage(galtedexMessage.FinishResponseMessage());
@@ -1579,7 +1583,7 @@ namespace TRMSimulator
 		{
 			galtedexMessage.PrepareResponse(
 				GalteDexEnums.FunctionGroup.FinTransaction,
-				(int) GalteDexEnums.FinTransactionFunctions.Commit,
+				galtedexMessage.readFunction,
 				runningCommandMsgSeqNr,
 				0
 			);
@@ -1592,8 +1596,8 @@ namespace TRMSimulator
 		{
 			galtedexMessage.PrepareResponse(
 				GalteDexEnums.FunctionGroup.FinTransaction,
-				(int) GalteDexEnums.FinTransactionFunctions.Commit,
-				runningCommandMsgSeqNr,
+				galtedexMessage.readFunction,
+				galtedexMessage.readSequenceNumber,
 				ConvertExp((int) SIXeftException.ExceptionCodes.errCommit)
 			);
 			galtedexMessage.InsertString(GalteDexEnums.Values.ErrorMessage, "Commit rejected");

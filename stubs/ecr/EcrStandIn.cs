@@ -26,19 +26,22 @@ requests, sent in order, one word each:
   close[:TOTAL]                         closing request (03), total of the shift in cents
   amount:CENTS[:KIND[:ARG]][:OPTION]... amount (05); KIND goods (02, default), cash (03),
                                         credit (11), cashback:OTHER (30), void[:REF] (05),
-                                        voidcash[:REF] (06; REF defaults to the last authorization);
+                                        voidcash[:REF] (06; REF defaults to the last committed one);
                                         OPTION manual:TRACK2 (entry 'M', e.g. 4761739001010119=2512),
                                         cur=EUR, dcc, tip, loyalty, lang=de
-  ecrstatus:commit[:CENTS] | ecrstatus:abort[:silent] | ecrstatus:reset     ECR status (07)
+  ecrstatus:commit[:CENTS] | ecrstatus:abort[:silent] | ecrstatus:reset     ECR status (07),
+                                        also written commit[:CENTS], abort[:silent], reset
   procack:dcc[:accept|decline] | procack:loyalty[:CENTS]                    process ack (84)
-  balance:first | balance:next | balance:period                             balance (40)
+  balance:first | balance:next | balance:period                             balance (40);
+                                        after first, next until the reply type is 0 (end)
   print:status|start|more|end|cancel[:TEXT]                                 print request (50)
   devctl:config|init|configinit|download|submission|dccrates|servicemenu|
          activateui[:LANG[:N;M]]|shutteropen|shutterclose|eject|
          paymit:init|request|abort[:TIMEOUT]|
          payattable:ok|amount|actor|error|errref|erramount|erractor[:KEY=VALUE]...
-                                        device control (81); pay at the table keys:
-                                        tid, ref, actor, pwd, amount, cur, exp";
+                                        device control (81); pay at the table answers the
+                                        terminal's POS action request (waited for with the
+                                        link idle), keys tid, ref, actor, pwd, amount, cur, exp";
 
         public static int Main(string[] args)
         {
@@ -92,7 +95,7 @@ requests, sent in order, one word each:
                 {
                     throw new FormatException("no request given");
                 }
-                if (port < 1 || port > 65535 || timeout < 1 || ecr > 9999)
+                if (port < 1 || port > 65535 || timeout < 1 || timeout > 86400 || ecr > 9999)
                 {
                     throw new FormatException("port, timeout or ECR number out of range");
                 }
@@ -137,8 +140,10 @@ requests, sent in order, one word each:
         public readonly int EcrNumber;
         public readonly int Timeout;
         public int EcrSeq;                      // ECR sequence number of the amount messages
-        public int LastRefNumber = -1;          // reference number of the last authorization
-        public int LastAuthAmount;
+        public int AuthRefNumber = -1;          // the last authorization: reference number, amount,
+        public int AuthAmount;                  // and whether it pays back (credit, void)
+        public bool AuthIsRefund;
+        public int LastRefNumber = -1;          // reference number of the last committed transaction
         public int ShiftTotal;                  // committed amounts of this run, sent with close
         public string Tid = "";                 // terminal id as the terminal reports it
         public List<Tlv> PosActionRequest;      // unanswered POS action request (pay at the table)
@@ -147,6 +152,7 @@ requests, sent in order, one word each:
         private TcpListener listener;
         private Socket sock;
         private bool closed;
+        private bool linked;                    // link connected (CR, CC)
         private VEZmsg rx = new VEZmsg();
         private readonly Queue<VEZmsg> received = new Queue<VEZmsg>();
         private readonly byte[] rxbuf = new byte[2048];
@@ -255,13 +261,19 @@ requests, sent in order, one word each:
                 Write(cs);
                 WaitFor(f => f.FT() == FT_UI, 2000);
             }
+            return Connect();
+        }
 
+        private bool Connect()
+        {
             for (int tries = 0; tries < SendTries && !closed; tries++)
             {
                 SendControl(FT_CR, 0);
                 if (WaitFor(f => f.FT() == FT_CC, 2000) != null)
                 {
                     sendFN = 0;
+                    lastI = null;
+                    linked = true;
                     Log("link connected");
                     return true;
                 }
@@ -272,12 +284,14 @@ requests, sent in order, one word each:
 
         private void Disconnect()
         {
-            if (closed)
+            if (closed || !linked)
             {
                 return;
             }
+            linked = false;
             SendControl(FT_DR, 0);
             WaitFor(f => f.FT() == FT_DC, 2000);
+            Log("link disconnected");
         }
 
         /// <summary>
@@ -287,6 +301,8 @@ requests, sent in order, one word each:
         {
             if (r.NeedsPosActionRequest && PosActionRequest == null)
             {
+                // VEZDriver sends a POS action request only while the link is not connected (S_IDLE)
+                Disconnect();
                 Log("waiting for the terminal's POS action request");
                 WaitFor(f => PosActionRequest != null, Timeout);
                 if (PosActionRequest == null)
@@ -295,7 +311,24 @@ requests, sent in order, one word each:
                     return false;
                 }
             }
+            if (!linked && !Connect())
+            {
+                return false;
+            }
+            bool ok = Exchange(r);
+            if (r.NeedsPosActionRequest)
+            {
+                // idle again for the terminal's next POS action request
+                Disconnect();
+            }
+            return ok;
+        }
 
+        /// <summary>
+        /// Sends the request's I frame (again when the RR does not come) and waits for the answer.
+        /// </summary>
+        private bool Exchange(Request r)
+        {
             VEZmsg m;
             try
             {

@@ -33,7 +33,7 @@ namespace TRMSimulator
             MaximizeBox = false;
             MinimizeBox = false;
             ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
+            StartPosition = FormStartPosition.CenterScreen;
             ClientSize = new Size(620, 420);
 
             foreach (Currency.CurrencyCodeEntry ce in Currency.CurrencyCodeTable)

@@ -20,6 +20,7 @@ namespace TRMSimulator
 
         TextBox tbLog;
         StringBuilder pending = new StringBuilder();
+        bool flushPosted = false;
         ComboBox cbLogLevel;
 
         public LogDisplay()
@@ -79,14 +80,7 @@ namespace TRMSimulator
                 if (Visible)
                     EFTState.LogFormMode = 1;
             };
-            HandleCreated += delegate
-            {
-                lock (pending)
-                {
-                    AppendText(pending.ToString());
-                    pending.Length = 0;
-                }
-            };
+            HandleCreated += delegate { Flush(); };
             FormClosing += OnClosing;
         }
 
@@ -103,8 +97,8 @@ namespace TRMSimulator
         }
 
         /// <summary>
-        /// Appends a log line (called from any thread); lines that come before the window has its
-        /// handle are kept and shown when it is created
+        /// Appends a log line (called from any thread). The lines are collected and shown together
+        /// on the window's thread; lines that come before the window has its handle wait for it.
         /// </summary>
         /// <param name="s">Log line</param>
         public void Display(string s)
@@ -113,37 +107,51 @@ namespace TRMSimulator
                 return;
             lock (pending)
             {
-                if (!IsHandleCreated)
+                pending.Append(s).Append("\r\n");
+                if (pending.Length > MAX_TEXT)
                 {
-                    pending.Append(s).Append("\r\n");
-                    if (pending.Length > MAX_TEXT)
-                        pending.Remove(0, pending.Length - MAX_TEXT / 2);
+                    string t = pending.ToString();
+                    pending.Length = 0;
+                    pending.Append(t.Substring(t.IndexOf('\n', t.Length - MAX_TEXT / 2) + 1));
+                }
+                if (flushPosted || !IsHandleCreated)
                     return;
-                }
+                flushPosted = true;
             }
-            if (InvokeRequired)
+            try
             {
-                try
-                {
-                    BeginInvoke(new Action<string>(Display), s);
-                }
-                catch (InvalidOperationException)
-                {
-                }
-                return;
+                BeginInvoke(new MethodInvoker(Flush));
             }
-            AppendText(s + "\r\n");
+            catch (InvalidOperationException)
+            {
+                lock (pending)
+                {
+                    flushPosted = false;
+                }
+            }
         }
 
-        void AppendText(string s)
+        void Flush()
         {
+            string s;
+            lock (pending)
+            {
+                s = pending.ToString();
+                pending.Length = 0;
+                flushPosted = false;
+            }
+            if (s.Length == 0)
+                return;
             if (tbLog.TextLength + s.Length > MAX_TEXT)
             {
-                string t = tbLog.Text;
+                string t = tbLog.Text + s;
                 int cut = t.IndexOf('\n', Math.Max(0, t.Length - MAX_TEXT / 2));
-                tbLog.Text = cut >= 0 ? t.Substring(cut + 1) : "";
+                tbLog.Text = "";
+                s = cut >= 0 ? t.Substring(cut + 1) : "";
             }
             tbLog.AppendText(s);
+            tbLog.SelectionStart = tbLog.TextLength;
+            tbLog.ScrollToCaret();
         }
     }
 }

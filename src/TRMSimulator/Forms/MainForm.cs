@@ -161,16 +161,17 @@ namespace TRMSimulator
             {
                 Location = new Point(EFTState.MainFormLeft, EFTState.MainFormTop);
             }
+            // log window right of the terminal, status window below it, unless placed before
+            Globals.logDisplay.StartPosition = FormStartPosition.Manual;
             if (EFTState.LogFormLeft >= 0 && EFTState.LogFormTop >= 0)
-            {
-                Globals.logDisplay.StartPosition = FormStartPosition.Manual;
                 Globals.logDisplay.Location = new Point(EFTState.LogFormLeft, EFTState.LogFormTop);
-            }
+            else
+                Globals.logDisplay.Location = new Point(Right, Top);
+            Globals.statusDisplay.StartPosition = FormStartPosition.Manual;
             if (EFTState.StatusFormLeft >= 0 && EFTState.StatusFormTop >= 0)
-            {
-                Globals.statusDisplay.StartPosition = FormStartPosition.Manual;
                 Globals.statusDisplay.Location = new Point(EFTState.StatusFormLeft, EFTState.StatusFormTop);
-            }
+            else
+                Globals.statusDisplay.Location = new Point(Left, Bottom);
             if (EFTState.LogFormMode != 0)
                 Globals.logDisplay.Show();
             if (EFTState.StatusFormMode != 0)

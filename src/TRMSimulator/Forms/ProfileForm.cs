@@ -30,7 +30,7 @@ namespace TRMSimulator
             MaximizeBox = false;
             MinimizeBox = false;
             ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
+            StartPosition = FormStartPosition.CenterScreen;
             ClientSize = new Size(330, 250);
 
             AddLabel("automatic", 12, 10, 120);

@@ -34,7 +34,7 @@ namespace TRMSimulator
             MaximizeBox = false;
             MinimizeBox = false;
             ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
+            StartPosition = FormStartPosition.CenterScreen;
 
             cbTerminalType = AddCombo("Terminal type:", true);
             for (EFTSettings.TerminalTypes t = EFTSettings.TerminalTypes.davincipin; t < EFTSettings.TerminalTypes.end; t++)

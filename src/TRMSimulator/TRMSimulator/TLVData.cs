@@ -427,7 +427,7 @@ namespace TRMSimulator
 
         public void setTEXT(string ascval)
         {
-            data = System.Text.Encoding.ASCII.GetBytes(ascval);
+            data = System.Text.Encoding.ASCII.GetBytes(ascval ?? "");
             datalen = data.Length;
         }
 

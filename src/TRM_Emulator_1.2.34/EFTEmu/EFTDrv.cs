@@ -2492,6 +2492,8 @@ namespace TRMSimulator
 					switch (smevent)
 					{
 						case MessageType.E_TIMER:
+							if ( (ret = ProcessHandler (HandlerType.eResetBusy, msg)) <= 0)
+								return false;
 							SetStateSm (StateType.S_MENU_5);
 							return true;
 					}
@@ -2502,6 +2504,8 @@ namespace TRMSimulator
 					{
 						case MessageType.E_TIMER:
 							if ( (ret = ProcessHandler (HandlerType.eDoConfig, msg)) <= 0)
+								return false;
+							if ( (ret = ProcessHandler (HandlerType.eResetBusy, msg)) <= 0)
 								return false;
 							SetStateSm (StateType.S_MENU_5);
 							return true;
@@ -2537,6 +2541,8 @@ namespace TRMSimulator
 					switch (smevent)
 					{
 						case MessageType.E_TIMER:
+							if ( (ret = ProcessHandler (HandlerType.eResetBusy, msg)) <= 0)
+								return false;
 							SetStateSm (StateType.S_MENU_5_TU);
 							return true;
 					}
@@ -2547,6 +2553,8 @@ namespace TRMSimulator
 					{
 						case MessageType.E_TIMER:
 							if ( (ret = ProcessHandler (HandlerType.eDoConfig, msg)) <= 0)
+								return false;
+							if ( (ret = ProcessHandler (HandlerType.eResetBusy, msg)) <= 0)
 								return false;
 							SetStateSm (StateType.S_MENU_5_TU);
 							return true;

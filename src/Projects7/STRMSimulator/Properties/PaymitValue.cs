@@ -31,7 +31,7 @@ namespace TRMSimulator
             if (ConsDataLoyalty != null)
                 driverIn += ";ConsDataLoyalty=" + ConsDataLoyalty;
 
-            string hexLength = driverIn.Length.ToString("D2");
+            string hexLength = driverIn.Length.ToString("X2");
             driverIn = "04" + hexLength + driverIn;
             return driverIn;
         }
