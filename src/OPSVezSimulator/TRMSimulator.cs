@@ -503,6 +503,7 @@ namespace TRMSimulator
                 driverAddress = new IPEndPoint(hostIP, port);
 
             thread = new System.Threading.Thread(run);
+            thread.IsBackground = true;
             thread.Start();
        }
 
@@ -525,6 +526,8 @@ namespace TRMSimulator
 
             if (socket != null)
                 socket.Close();
+            if (serverSocket != null)
+                serverSocket.Close();
 
             if (thread != null)
                 thread.Abort();

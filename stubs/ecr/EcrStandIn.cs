@@ -3,10 +3,12 @@
 // 127.0.0.1 (port 8138 unless --port says otherwise), accepts the terminal, answers the link
 // frames (connection status, CR/CC, RR to each I frame), sends the requests of its command line
 // in order, waits for each one's answer and prints every frame it gets, decoded.
+// With --serial it speaks the same frames over a serial device instead (connection mode 0).
 // Exit code 0 when every request got its expected answer, 1 otherwise.
 
 using System;
 using System.Collections.Generic;
+using System.IO.Ports;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -17,10 +19,15 @@ namespace EcrStandIn
     public static class Program
     {
         private const string Usage =
-@"usage: mono EcrStandIn.exe [--port N] [--timeout S] [--ecr N] REQUEST...
+@"usage: mono EcrStandIn.exe [--port N | --serial DEV[:BAUD]] [--timeout S] [--ecr N] REQUEST...
   --port N       TCP port to listen on at 127.0.0.1 (default 8138)
   --timeout S    seconds to wait for the answer to each request (default 120)
   --ecr N        ECR number sent in every message (default 1)
+  --broadcast A  while waiting for the terminal, send the VEZ+ broadcast (UDP 33333, TID and
+                 port) to address A each second, e.g. 127.0.0.1 or 127.255.255.255 (mode 3)
+  --tid T        terminal id in the broadcast (default 00000000: any terminal)
+  --serial DEV[:BAUD]  speak over the serial device DEV (connection mode 0) instead of
+                 listening on TCP, e.g. the ECR's end of a socat pty pair; baud default 115200
 requests, sent in order, one word each:
   open[:OPERATOR]                       opening request (01)
   close[:TOTAL]                         closing request (03), total of the shift in cents
@@ -48,6 +55,9 @@ requests, sent in order, one word each:
             int port = 8138;
             int timeout = 120;
             int ecr = 1;
+            string broadcast = null;
+            string tid = "00000000";
+            string serial = null;
             List<Request> requests = new List<Request>();
 
             try
@@ -83,6 +93,9 @@ requests, sent in order, one word each:
                             case "--port": port = Request.Number(val, "port"); break;
                             case "--timeout": timeout = Request.Number(val, "timeout"); break;
                             case "--ecr": ecr = Request.Number(val, "ECR number"); break;
+                            case "--broadcast": broadcast = IPAddress.Parse(val).ToString(); break;
+                            case "--tid": tid = val; break;
+                            case "--serial": serial = val; break;
                             default: throw new FormatException("unknown option " + name);
                         }
                     }
@@ -111,6 +124,14 @@ requests, sent in order, one word each:
             Globals.iLogLevel = 0;
 
             Session session = new Session(ecr, timeout * 1000);
+            session.BroadcastTo = broadcast;
+            session.Tid = tid;
+            if (serial != null)
+            {
+                int colon = serial.LastIndexOf(':');
+                session.SerialDevice = colon > 0 ? serial.Substring(0, colon) : serial;
+                session.SerialBaud = colon > 0 ? Request.Number(serial.Substring(colon + 1), "baud rate") : 115200;
+            }
             return session.Run(port, requests) ? 0 : 1;
         }
     }
@@ -147,10 +168,14 @@ requests, sent in order, one word each:
         public int ShiftTotal;                  // committed amounts of this run, sent with close
         public string Tid = "";                 // terminal id as the terminal reports it
         public List<Tlv> PosActionRequest;      // unanswered POS action request (pay at the table)
+        public string BroadcastTo;              // address of the VEZ+ broadcast, null: none
+        public string SerialDevice;             // serial device of the link (mode 0), null: TCP
+        public int SerialBaud;
 
         private readonly byte ext = (byte)VEZmsg.VEZ_EXTENSION_FLAGS.VEZ_EXT_PLUSPLUS;
         private TcpListener listener;
         private Socket sock;
+        private SerialPort serial;
         private bool closed;
         private bool linked;                    // link connected (CR, CC)
         private VEZmsg rx = new VEZmsg();
@@ -174,22 +199,40 @@ requests, sent in order, one word each:
 
         public bool Run(int port, List<Request> requests)
         {
-            listener = new TcpListener(IPAddress.Loopback, port);
-            try
+            if (SerialDevice != null)
             {
-                listener.Start();
+                // the serial line (connection mode 0) stands open: no terminal to accept
+                serial = new SerialPort(SerialDevice, SerialBaud, Parity.None, 8, StopBits.One);
+                try
+                {
+                    serial.Open();
+                }
+                catch (Exception e)
+                {
+                    Log("cannot open {0}: {1}", SerialDevice, e.Message);
+                    return false;
+                }
+                Log("serial line {0} at {1} baud", SerialDevice, SerialBaud);
             }
-            catch (SocketException e)
+            else
             {
-                Log("cannot listen on 127.0.0.1:{0}: {1}", port, e.Message);
-                return false;
+                listener = new TcpListener(IPAddress.Loopback, port);
+                try
+                {
+                    listener.Start();
+                }
+                catch (SocketException e)
+                {
+                    Log("cannot listen on 127.0.0.1:{0}: {1}", port, e.Message);
+                    return false;
+                }
+                Log("listening on 127.0.0.1:{0}", port);
             }
-            Log("listening on 127.0.0.1:{0}", port);
 
             int done = 0;
             try
             {
-                if (!AcceptTerminal() || !LinkUp())
+                if ((serial == null && !AcceptTerminal()) || !LinkUp())
                 {
                     return false;
                 }
@@ -212,7 +255,14 @@ requests, sent in order, one word each:
                 {
                     sock.Close();
                 }
-                listener.Stop();
+                if (serial != null)
+                {
+                    serial.Close();
+                }
+                else
+                {
+                    listener.Stop();
+                }
                 Log("{0} of {1} requests answered as expected", done, requests.Count);
             }
             return done == requests.Count;
@@ -221,8 +271,14 @@ requests, sent in order, one word each:
         private bool AcceptTerminal()
         {
             DateTime deadline = DateTime.Now.AddMilliseconds(Timeout);
+            DateTime nextBroadcast = DateTime.Now;
             while (!listener.Pending())
             {
+                if (BroadcastTo != null && DateTime.Now >= nextBroadcast)
+                {
+                    Broadcast();
+                    nextBroadcast = DateTime.Now.AddSeconds(1);
+                }
                 if (DateTime.Now >= deadline)
                 {
                     Log("no terminal connected within {0} s", Timeout / 1000);
@@ -234,6 +290,23 @@ requests, sent in order, one word each:
             sock.NoDelay = true;
             Log("terminal connected from {0}", sock.RemoteEndPoint);
             return true;
+        }
+
+        /// <summary>
+        /// The VEZ+ broadcast: a TLV container with the terminal id and the port to connect to
+        /// </summary>
+        private void Broadcast()
+        {
+            TLVData tlv = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
+            tlv.writeTLV_String2Text((int)TLVData.Tags.EFT_S_TID, Tid);
+            tlv.writeTLV_String2Text(0x0280, ((IPEndPoint)listener.LocalEndpoint).Port.ToString());
+            byte[] b = tlv.getTLVData();
+            using (UdpClient u = new UdpClient())
+            {
+                u.EnableBroadcast = true;
+                u.Send(b, b.Length, new IPEndPoint(IPAddress.Parse(BroadcastTo), 33333));
+            }
+            Log("-> broadcast to {0}:33333, tid {1}: {2}", BroadcastTo, Tid, Decoder.Hex(b, 0, b.Length));
         }
 
         /// <summary>
@@ -487,13 +560,25 @@ requests, sent in order, one word each:
                 int n;
                 try
                 {
-                    if (!sock.Poll(Math.Min(left, 200) * 1000, SelectMode.SelectRead))
+                    if (serial != null)
+                    {
+                        serial.ReadTimeout = Math.Min(left, 200);
+                        n = serial.Read(rxbuf, 0, rxbuf.Length);
+                    }
+                    else if (!sock.Poll(Math.Min(left, 200) * 1000, SelectMode.SelectRead))
                     {
                         continue;
                     }
-                    n = sock.Receive(rxbuf);
+                    else
+                    {
+                        n = sock.Receive(rxbuf);
+                    }
                 }
-                catch (SocketException)
+                catch (TimeoutException)
+                {
+                    continue;
+                }
+                catch (Exception e) when (e is SocketException || e is System.IO.IOException)
                 {
                     n = 0;
                 }
@@ -584,9 +669,16 @@ requests, sent in order, one word each:
             }
             try
             {
-                sock.Send(m.raw, 0, m.rptr, SocketFlags.None);
+                if (serial != null)
+                {
+                    serial.Write(m.raw, 0, m.rptr);
+                }
+                else
+                {
+                    sock.Send(m.raw, 0, m.rptr, SocketFlags.None);
+                }
             }
-            catch (SocketException e)
+            catch (Exception e) when (e is SocketException || e is System.IO.IOException || e is TimeoutException)
             {
                 Log("cannot send: {0}", e.Message);
                 closed = true;

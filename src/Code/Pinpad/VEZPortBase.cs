@@ -711,7 +711,7 @@ namespace TRMSimulator {
 
         protected int GetNextVezFrame(Message msg)
         {
-            this.vezMsgActual = this.vezMsgQueue.Dequeue();
+            this.vezMsgActual = this.vezMsgQueue.Count > 0 ? this.vezMsgQueue.Dequeue() : null;
             if (this.vezMsgActual == null)
                 return (0);
             else
@@ -776,7 +776,7 @@ namespace TRMSimulator {
 
         protected int RemoveSendMsg(Message msg)
         {
-            VEZmsg v = this.vezMsgQueue.Dequeue();
+            VEZmsg v = this.vezMsgQueue.Count > 0 ? this.vezMsgQueue.Dequeue() : null;
 
             if (v == null)
                 return (0);
