@@ -948,6 +948,7 @@ namespace TRMSimulator
                 {
                     EFTState.loadedCard = EFTState.LastLoadedCard;
                     EFTState.bPINrerquired = false;
+                    EFTState.AuthAmount = EFTState.TrxAmountOrig;
                     // booking record
                     Globals.dataBase.CreateReversalTransaction();
                     Globals.mh.MsgSend(MessageType.EFT_M_XACT_RESPONSE, Globals.activeDriver);

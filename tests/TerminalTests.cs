@@ -29,8 +29,9 @@ namespace TRMSimulator.Tests
 
         static void RemoveCardAndClose()
         {
-            Terminal.Ui(() => { if (EFTState.ReaderState != EFTState.ReaderStateType.empty) EFTState.ReaderState = EFTState.ReaderStateType.empty; });
-            Terminal.WaitFor(() => Terminal.State == "S_OPEN", 15000);
+            if (Terminal.Ui(() => EFTState.ReaderState) != EFTState.ReaderStateType.empty)
+                Terminal.Press("Remove");
+            Terminal.WaitForState("S_OPEN");
             Terminal.Send(MessageType.EFT_M_CLOSE_REQUEST);
             Terminal.WaitForState("S_CLOSED");
         }

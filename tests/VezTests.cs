@@ -48,7 +48,7 @@ namespace TRMSimulator.Tests
             public Ecr()
             {
                 // the port is free again when no other ECR of this machine listens
-                for (DateTime end = DateTime.UtcNow.AddSeconds(15); listener == null; Thread.Sleep(200))
+                for (DateTime end = DateTime.UtcNow.AddSeconds(30); listener == null; Thread.Sleep(200))
                     try
                     {
                         listener = new TcpListener(IPAddress.Loopback, 8138);

@@ -558,7 +558,15 @@ namespace TRMSimulator
         private static void SendDataCallback(IAsyncResult result)
         {
             StateObject so = (StateObject)result.AsyncState;
-            so.workSocket.EndSend(result);
+            try
+            {
+                so.workSocket.EndSend(result);
+            }
+            catch (ObjectDisposedException)
+            {
+                client.OnSocketEvent(FD_ERROR, 0);
+                return;
+            }
             if (result.IsCompleted)
                 client.OnSocketEvent(FD_SENDED, 0);
             else
