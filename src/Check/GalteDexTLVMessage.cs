@@ -418,6 +418,8 @@ namespace TRMSimulator
 
 			for (int n = 0; n < tlvcontainer.ChildNodes.Count; n++) {
 				TLVElement node = tlvcontainer.ChildNodes [n];
+				if (node.Tag == containerValueTag)
+					continue; // printed with its container, in the container's value type
 
 				string sValueTag, sValue;
 
