@@ -3,12 +3,19 @@
 // --host/--port say otherwise), sends the requests of its command line in order, in XML (prot 1) or
 // TLV (prot 3), built with the program's own GalteDexXMLMessage / GalteDexTLVMessage and TorteTia
 // classes, and prints every response and notification it gets, decoded.
+// --hdlc DEV speaks to the terminal's serial line (connection mode 0) in HDLC frames, as the
+// terminal's GalteDexPortHDLC does, in place of TCP. --discover ADDR first finds the terminal as its
+// connection mode 3 expects: a TerminalRequest for the TID over UDP to port 33334, answered with a
+// TerminalInfo to port 33335, whose sender is the address to connect to.
 // Exit code 0 when every request got its response, 1 otherwise.
 
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO.Ports;
+using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using TorteTia;
 using TRMSimulator;
@@ -18,8 +25,13 @@ namespace GalteDexEcr
     public static class Program
     {
         private const string Usage =
-@"usage: mono GalteDexEcr.exe [--host H] [--port N] [--tlv] [--timeout S] [--pos ID] REQUEST...
+@"usage: mono GalteDexEcr.exe [--host H] [--port N] [--hdlc DEV] [--discover ADDR] [--tid TID] [--tlv] [--timeout S] [--pos ID] REQUEST...
   --host H, --port N   the terminal (default 127.0.0.1:7784)
+  --hdlc DEV           the terminal's serial line (e.g. /tmp/ttyECR), HDLC frames at 38400, in place of TCP
+  --discover ADDR      asks ADDR (127.0.0.1 or the loopback broadcast 127.255.255.255) for the terminal
+                       --tid names, over UDP (TerminalRequest to 33334, TerminalInfo on 33335), and
+                       connects to the address that answers, at --port
+  --tid TID            the terminal looked for (default 00000000: any terminal)
   --tlv                TLV encoding (prot 3); XML (prot 1) without it
   --timeout S          seconds to wait for the response to each request (default 120)
   --pos ID             PosId of the login (default ECR1)
@@ -51,12 +63,24 @@ requests, sent in order; each waits for its response, unless it ends in '&':
         static readonly object sync = new object();
         static bool closing, lost;
 
+        // HDLC on the serial line, as the terminal's GalteDexPortHDLC frames it
+        const int HDLC_FLAG = 0x7E, HDLC_ESC = 0x7D, HDLC_ESCMASK = 0x20, HDLC_ADDRESS = 0xFF;
+        const int FT_RR = 0x01, FT_U_DATA = 0x03, FCS_INIT = 0xFFFF, FCS_GOOD = 0xF0B8;
+        const int CHUNK_SIZE = 2000;    // the port's HDLC_MAX_FRAME_SIZE - 20
+        const int ACK_TIMEOUT = 1000;   // ms to wait for the RR of a frame, 3 tries
+        static SerialPort com;
+        static readonly object comWrite = new object();
+        static readonly AutoResetEvent acknowledged = new AutoResetEvent(false);
+        static byte sendFN;
+        static int ackFN = -1;
+
         public static int Main(string[] args)
         {
             string host = "127.0.0.1";
             int port = 7784;
             int timeout = 120;
             string posId = "ECR1";
+            string hdlc = null, discover = null, tid = "00000000";
             List<string> requests = new List<string>();
             Globals.iLogLevel = 0;     // the message classes log through the program's DebugPrint: not here
             try
@@ -69,6 +93,9 @@ requests, sent in order; each waits for its response, unless it ends in '&':
                         case "--port": port = int.Parse(args[++i]); break;
                         case "--timeout": timeout = int.Parse(args[++i]); break;
                         case "--pos": posId = args[++i]; break;
+                        case "--hdlc": hdlc = args[++i]; break;
+                        case "--discover": discover = args[++i]; break;
+                        case "--tid": tid = args[++i]; break;
                         case "--tlv": tlv = true; break;
                         case "--help": Console.WriteLine(Usage); return 0;
                         default: requests.Add(args[i]); break;
@@ -87,18 +114,42 @@ requests, sent in order; each waits for its response, unless it ends in '&':
             }
 
             TcpClient client = new TcpClient();
-            try
+            if (hdlc != null)
             {
-                client.Connect(host, port);
+                try
+                {
+                    com = new SerialPort(hdlc, 38400, Parity.None, 8, StopBits.One);
+                    com.ReadTimeout = 1000;
+                    com.Open();
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("cannot open {0}: {1}", hdlc, e.Message);
+                    return 1;
+                }
+                Console.WriteLine("opened {0} (HDLC, {1})", hdlc, tlv ? "TLV" : "XML");
             }
-            catch (Exception e)
+            else
             {
-                Console.WriteLine("cannot connect to {0}:{1}: {2}", host, port, e.Message);
-                return 1;
+                if (discover != null)
+                {
+                    host = Discover(discover, tid, timeout);
+                    if (host == null)
+                        return 1;
+                }
+                try
+                {
+                    client.Connect(host, port);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("cannot connect to {0}:{1}: {2}", host, port, e.Message);
+                    return 1;
+                }
+                stream = client.GetStream();
+                Console.WriteLine("connected to {0}:{1} ({2})", host, port, tlv ? "TLV" : "XML");
             }
-            stream = client.GetStream();
-            Console.WriteLine("connected to {0}:{1} ({2})", host, port, tlv ? "TLV" : "XML");
-            Thread reader = new Thread(Receive);
+            Thread reader = new Thread(com != null ? (ThreadStart)ReceiveHdlc : Receive);
             reader.IsBackground = true;
             reader.Start();
 
@@ -128,6 +179,8 @@ requests, sent in order; each waits for its response, unless it ends in '&':
             Thread.Sleep(300);   // notifications that follow the last response
             closing = true;
             client.Close();
+            if (com != null)
+                com.Close();
             Console.WriteLine(ok ? "all requests answered" : "a request got no response");
             return ok ? 0 : 1;
         }
@@ -196,9 +249,248 @@ requests, sent in order; each waits for its response, unless it ends in '&':
             {
                 pending.Add(new int[] { (int)fg, fn });
                 Console.WriteLine("-> Request {0} {1} seq={2}", Name(fg, -1), Name(fg, fn), request.CreateSequenceNumber);
-                stream.Write(frame, 0, frame.Length);
+                if (com == null)
+                    stream.Write(frame, 0, frame.Length);
+            }
+            return com == null || SendHdlc(data);
+        }
+
+        /// <summary>
+        /// finds the terminal: a TerminalRequest for the TID to port 33334 of the address, once a second,
+        /// until a TerminalInfo of that terminal comes to port 33335; its sender is the terminal's address
+        /// </summary>
+        static string Discover(string address, string tid, int timeout)
+        {
+            IPAddress to;
+            if (!IPAddress.TryParse(address, out to) || to.AddressFamily != AddressFamily.InterNetwork || to.GetAddressBytes()[0] != 127)
+            {
+                Console.WriteLine("--discover asks a loopback address only (127.0.0.1, 127.255.255.255), not " + address);
+                return null;
+            }
+            byte[] terminalRequest = Encoding.ASCII.GetBytes("GalteDex\r\nTerminalRequest\r\n" + tid + "\r\n");
+            using (UdpClient answers = new UdpClient(new IPEndPoint(IPAddress.Any, 33335)))
+            using (UdpClient requests = new UdpClient())
+            {
+                requests.EnableBroadcast = true;
+                answers.Client.ReceiveTimeout = 1000;
+                DateTime end = DateTime.UtcNow.AddSeconds(timeout);
+                while (DateTime.UtcNow < end)
+                {
+                    Console.WriteLine("-> TerminalRequest {0} to {1}:33334", tid, to);
+                    try
+                    {
+                        requests.Send(terminalRequest, terminalRequest.Length, new IPEndPoint(to, 33334));
+                    }
+                    catch (SocketException)
+                    {
+                    }
+                    for (DateTime next = DateTime.UtcNow.AddSeconds(1); DateTime.UtcNow < next; )
+                    {
+                        IPEndPoint from = null;
+                        byte[] answer;
+                        try
+                        {
+                            answer = answers.Receive(ref from);
+                        }
+                        catch (SocketException)
+                        {
+                            break;
+                        }
+                        string[] lines = Encoding.ASCII.GetString(answer).Split(new string[] { "\r\n" }, StringSplitOptions.None);
+                        if (lines.Length >= 3 && lines[0] == "GalteDex" && lines[1] == "TerminalInfo" && (tid == "00000000" || lines[2] == tid))
+                        {
+                            Console.WriteLine("<- TerminalInfo {0} from {1}", lines[2], from.Address);
+                            return from.Address.ToString();
+                        }
+                    }
+                }
+            }
+            Console.WriteLine("no TerminalInfo of terminal {0} within {1} s", tid, timeout);
+            return null;
+        }
+
+        /// <summary>
+        /// sends a message in HDLC I frames (one, or first, subsequent and last parts of 2000 bytes),
+        /// each again until its RR comes, 3 tries
+        /// </summary>
+        static bool SendHdlc(GalteDexMessage.GalteDexMsgData data)
+        {
+            for (int idx = 0; idx == 0 || idx < data.message.Length; )
+            {
+                int length = Math.Min(CHUNK_SIZE, data.message.Length - idx);
+                List<byte> part = new List<byte>();
+                if (idx == 0)
+                {
+                    part.Add((byte)(length == data.message.Length ? 0x00 : 0x02));    // only, first
+                    part.Add((byte)data.prot);
+                }
+                else
+                    part.Add((byte)(idx + length < data.message.Length ? 0x01 : 0x03));    // subsequent, last
+                for (int i = 0; i < length; i++)
+                    part.Add(data.message[idx + i]);
+                idx += length;
+
+                sendFN++;
+                byte[] frame = HdlcFrame((byte)((sendFN & 0x07) << 1), part);
+                bool acked = false;
+                for (int n = 0; n < 3 && !acked; n++)
+                {
+                    lock (comWrite)
+                        com.Write(frame, 0, frame.Length);
+                    DateTime end = DateTime.UtcNow.AddMilliseconds(ACK_TIMEOUT);
+                    while (!acked && acknowledged.WaitOne(end - DateTime.UtcNow > TimeSpan.Zero ? end - DateTime.UtcNow : TimeSpan.Zero))
+                        acked = ackFN == (sendFN & 0x07);
+                }
+                if (!acked)
+                {
+                    Console.WriteLine("no RR for frame {0}", sendFN & 0x07);
+                    return false;
+                }
             }
             return true;
+        }
+
+        /// <summary>
+        /// 7E, address FF, control, data, FCS (complemented, low byte first), 7E; 7E and 7D escaped as 7D, byte ^ 20
+        /// </summary>
+        static byte[] HdlcFrame(byte control, List<byte> data)
+        {
+            List<byte> body = new List<byte> { HDLC_ADDRESS, control };
+            body.AddRange(data);
+            ushort fcs = FCS_INIT;
+            foreach (byte b in body)
+                fcs = HdlcCrc(fcs, b);
+            fcs = (ushort)~fcs;
+            body.Add((byte)(fcs & 0x00FF));
+            body.Add((byte)((fcs >> 8) & 0x00FF));
+            List<byte> frame = new List<byte> { HDLC_FLAG };
+            foreach (byte b in body)
+            {
+                if (b == HDLC_FLAG || b == HDLC_ESC)
+                {
+                    frame.Add(HDLC_ESC);
+                    frame.Add((byte)(b ^ HDLC_ESCMASK));
+                }
+                else
+                    frame.Add(b);
+            }
+            frame.Add(HDLC_FLAG);
+            return frame.ToArray();
+        }
+
+        static ushort HdlcCrc(ushort fcs, byte b)
+        {
+            fcs ^= b;
+            fcs = (ushort)((fcs >> 8) | (fcs << 8));
+            fcs ^= (ushort)((fcs & 0xFF00) << 4);
+            fcs ^= (ushort)(fcs >> 12);
+            fcs ^= (ushort)((fcs & 0xFF00) >> 5);
+            return fcs;
+        }
+
+        /// <summary>
+        /// reads the HDLC frames of the terminal: answers each I frame with an RR of its number, takes a
+        /// repeated number as a repeat, joins the parts of a message; an RR acknowledges the frame sent
+        /// </summary>
+        static void ReceiveHdlc()
+        {
+            List<byte> f = new List<byte>();
+            bool esc = false;
+            int oldReceiveFN = -1;
+            GalteDexMessage.GalteDexMsgData data = null;
+            byte[] buffer = new byte[256];
+            while (true)
+            {
+                int n;
+                try
+                {
+                    n = com.Read(buffer, 0, buffer.Length);
+                }
+                catch (TimeoutException)
+                {
+                    continue;
+                }
+                catch (Exception e)
+                {
+                    lock (sync)
+                    {
+                        if (!closing)
+                            Console.WriteLine("serial line closed ({0})", e.Message);
+                        lost = true;
+                        Monitor.PulseAll(sync);
+                    }
+                    return;
+                }
+                for (int i = 0; i < n; i++)
+                {
+                    byte c = buffer[i];
+                    if (c == HDLC_ESC)
+                    {
+                        esc = true;
+                        continue;
+                    }
+                    if (c != HDLC_FLAG)
+                    {
+                        f.Add((byte)(esc ? c ^ HDLC_ESCMASK : c));
+                        esc = false;
+                        continue;
+                    }
+                    esc = false;
+                    if (f.Count == 0)
+                        continue;
+                    byte[] frame = f.ToArray();
+                    f.Clear();
+                    ushort fcs = FCS_INIT;
+                    foreach (byte b in frame)
+                        fcs = HdlcCrc(fcs, b);
+                    if (frame.Length < 4 || frame[0] != HDLC_ADDRESS || fcs != FCS_GOOD)
+                        continue;
+                    byte control = frame[1];
+                    if ((control & 0x03) == FT_U_DATA)
+                        continue;
+                    if ((control & 0x03) == FT_RR)
+                    {
+                        if ((control & 0x0F) == FT_RR)
+                        {
+                            ackFN = (control >> 5) & 0x07;
+                            acknowledged.Set();
+                        }
+                        continue;
+                    }
+                    int receiveFN = (control >> 1) & 0x07;
+                    byte[] rr = HdlcFrame((byte)(FT_RR | (receiveFN << 5)), new List<byte>());
+                    lock (comWrite)
+                        com.Write(rr, 0, rr.Length);
+                    if (receiveFN == oldReceiveFN)
+                        continue;
+                    oldReceiveFN = receiveFN;
+                    // MPC byte: 0 only, 2 first (then the prot byte), 1 subsequent, 3 last
+                    int part = frame.Length > 4 ? frame[2] : -1;
+                    if (part == 0x00 || part == 0x02)
+                    {
+                        if (frame.Length < 6)
+                            continue;
+                        data = new GalteDexMessage.GalteDexMsgData();
+                        data.prot = (GalteDexMessage.ProtocolTypes)frame[3];
+                        data.message = new byte[frame.Length - 6];
+                        Array.Copy(frame, 4, data.message, 0, data.message.Length);
+                    }
+                    else if ((part == 0x01 || part == 0x03) && data != null)
+                    {
+                        int oldLength = data.message.Length;
+                        Array.Resize(ref data.message, oldLength + frame.Length - 5);
+                        Array.Copy(frame, 3, data.message, oldLength, frame.Length - 5);
+                    }
+                    else
+                        continue;
+                    if (part == 0x00 || part == 0x03)
+                    {
+                        lock (sync)
+                            Print(data);
+                        data = null;
+                    }
+                }
+            }
         }
 
         static bool WaitAll(int timeout)
