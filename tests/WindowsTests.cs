@@ -101,15 +101,19 @@ namespace TRMSimulator.Tests
         }
 
         [Fact]
-        public void LogLineFromAnotherThreadAndReceiptReachTheirWindows()
+        public void LogLineFromAnotherThreadStatusAndReceiptReachTheirWindows()
         {
             Terminal.Start();
-            Terminal.Ui(() => Globals.logDisplay.Show());
+            Terminal.Ui(() => { Globals.logDisplay.Show(); Globals.statusDisplay.Show(); });
             Thread t = new Thread(() => DebugPrint.Print(1, "log line from a socket thread"));
             t.Start();
             t.Join();
             Assert.True(Terminal.WaitFor(() => FindControl<TextBox>(Globals.logDisplay,
                 b => b.Text.Contains("log line from a socket thread")) != null));
+
+            Assert.True(Terminal.WaitFor(() =>
+                FindControl<Label>(Globals.statusDisplay, l => l.Text == Terminal.State) != null
+                && FindControl<Label>(Globals.statusDisplay, l => l.Text == EFTState.getReaderStateText()) != null));
 
             Terminal.Ui(() => Globals.PrintOnEFTShow("FIRST LINE(BR)SECOND LINE"));
             Assert.NotNull(Terminal.Ui(() => FindControl<TextBox>(Globals.frmPrintOnEFT,
