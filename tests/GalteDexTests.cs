@@ -120,9 +120,9 @@ namespace TRMSimulator.Tests
         /// <summary>
         /// GalteDex with the HDLC port, whose sends are captured; requests go straight to the driver
         /// </summary>
-        void StartDriver()
+        void StartDriver(int protocolMode = 1)
         {
-            Terminal.Start(1, 0);
+            Terminal.Start(protocolMode, 0);
             capture = new CapturePort();
             received.Clear();
             Terminal.Ui(() =>
@@ -328,6 +328,22 @@ namespace TRMSimulator.Tests
             MsgData purchase = StartPurchase();
             Assert.Equal(0, Exchange(Request(false, GalteDexEnums.FunctionGroup.NonFinTransaction, (int)GalteDexEnums.NonFinTransactionFunctions.Cancel)).ReadResultCode);
             Assert.NotEqual(0, Response(purchase, Captured).ReadResultCode);
+        }
+
+        [Fact]
+        public void InitTransactionInGalteDex2AnswersTheCardsBrand()
+        {
+            StartDriver(2);
+            Exchange(Login("ECR1"));
+            Assert.Equal(0, Exchange(Activate()).ReadResultCode);
+            MsgData init = Request(false, GalteDexEnums.FunctionGroup.NonFinTransaction, (int)GalteDexEnums.NonFinTransactionFunctions.InitTransaction);
+            Deliver(init);
+            Terminal.WaitForState("S_INIT_XACT");
+            Terminal.Press("Insert");
+            GalteDexMessage resp = Response(init, Captured);
+            Assert.Equal(0, resp.ReadResultCode);
+            Assert.True(resp.ReadContainerDown(V.CardData));
+            Assert.Equal(Terminal.Ui(() => EFTState.loadedCard.card), resp.ReadAttributeString(V.BrandName));
         }
 
         [Fact]

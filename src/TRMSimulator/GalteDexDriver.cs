@@ -1407,6 +1407,7 @@ namespace TRMSimulator
 					{
 						transResp.TransactionInformation.m_BrandName = EFTState.loadedCard.card;
 					}
+					transResp.m_CardData = new GalteDexCardData();
 					transResp.Insert(galtedexMessage);
 					Globals.galtedexPort.SendMessage(galtedexMessage.FinishResponseMessage());
 					return 1;
