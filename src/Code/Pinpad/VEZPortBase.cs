@@ -635,6 +635,10 @@ namespace TRMSimulator {
             EFTState.ConnectionState = EFTState.ConnType.connecting;
             String s = null;
             s = EFTSettings.ConnectionIPString + ":" + EFTSettings.ConnectionIPPort;
+            if (this.sh != null) {
+                this.sh.Disconnect();
+                this.sh.Cleanup();
+            }
             this.sh = new SocketHandler(this, s, false, false);
             return (1);
         }
