@@ -1145,7 +1145,10 @@ namespace TRMSimulator
 			{
 				EFTmsgValues.errorStatusCode = 607;
 			}
-			EFTmsgValues.errorStatusCode = 508;
+			else
+			{
+				EFTmsgValues.errorStatusCode = 508;
+			}
 			Globals.mh.MsgSend(MessageType.EFT_M_XACT_ERROR, Globals.activeDriver);
 
 			return 1;

@@ -467,6 +467,9 @@ namespace TRMSimulator.Tests
         {
             using (Ecr ecr = new Ecr())
             {
+                // a payment only while open
+                ecr.Shift(false);
+                AssertRefused(ecr.Ask(Amount(700, TT.VEZ_TT_PAYMENT_OF_GOODS), MT.VEZ_MT_AUTHORIZATION), 607);
                 ecr.Shift(true);
 
                 // balance only while closed
