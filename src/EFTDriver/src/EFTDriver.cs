@@ -31,6 +31,12 @@ namespace TRMSimulator
 			case StateType.S_WAIT_AMOUNT:
 				i = ProcessHandler(HandlerType.eStopTimer, msg0);
 				break;
+			case StateType.S_XACT_REVERSAL:
+				i = ProcessHandler(HandlerType.eStopTimer, msg0);
+				break;
+			case StateType.S_XACT_DEBIT_PREAUTH:
+				i = ProcessHandler(HandlerType.eStopTimer, msg0);
+				break;
 			case StateType.S_WAIT_CARD_RECOGNIZED:
 				i = ProcessHandler(HandlerType.eStopTimer, msg0);
 				break;
@@ -42,6 +48,9 @@ namespace TRMSimulator
 				i = ProcessHandler(HandlerType.eStopTimer, msg0);
 				break;
 			case StateType.S_WAIT_AUTH:
+				i = ProcessHandler(HandlerType.eStopTimer, msg0);
+				break;
+			case StateType.S_WAIT_COMMIT_CARD:
 				i = ProcessHandler(HandlerType.eStopTimer, msg0);
 				break;
 			case StateType.S_WAIT_COMMIT:
