@@ -144,7 +144,7 @@ namespace TRMSimulator
             new CurrencyCodeEntry("CRC", 188, 2),
             new CurrencyCodeEntry("CUP", 192, 2),
             new CurrencyCodeEntry("CVE", 132, 2),
-            new CurrencyCodeEntry("CZK", 192, 2),
+            new CurrencyCodeEntry("CZK", 203, 2),
             new CurrencyCodeEntry("CYP", 196, 2),
             new CurrencyCodeEntry("CZK", 203, 2),
             new CurrencyCodeEntry("DCC", 999, 2),
@@ -183,7 +183,7 @@ namespace TRMSimulator
             new CurrencyCodeEntry("IQD", 368, 3),
             new CurrencyCodeEntry("IRR", 364, 2),
             new CurrencyCodeEntry("JMD", 388, 2),
-            new CurrencyCodeEntry("JOD", 400, 2),
+            new CurrencyCodeEntry("JOD", 400, 3),
             new CurrencyCodeEntry("JPY", 392, 0),
             new CurrencyCodeEntry("KES", 404, 2),
             new CurrencyCodeEntry("KGS", 417, 2),
@@ -191,7 +191,7 @@ namespace TRMSimulator
             new CurrencyCodeEntry("KMF", 174, 0),
             new CurrencyCodeEntry("KPW", 408, 2),
             new CurrencyCodeEntry("KRW", 410, 0),
-            new CurrencyCodeEntry("KWD", 414, 2),
+            new CurrencyCodeEntry("KWD", 414, 3),
             new CurrencyCodeEntry("KYD", 136, 2),
             new CurrencyCodeEntry("KZT", 398, 2),
             new CurrencyCodeEntry("LAK", 418, 2),
@@ -224,7 +224,7 @@ namespace TRMSimulator
             new CurrencyCodeEntry("NOK", 578, 2),
             new CurrencyCodeEntry("NPR", 524, 2),
             new CurrencyCodeEntry("NZD", 554, 2),
-            new CurrencyCodeEntry("OMR", 512, 2),
+            new CurrencyCodeEntry("OMR", 512, 3),
             new CurrencyCodeEntry("PAB", 590, 2),
             new CurrencyCodeEntry("PEN", 604, 2),
             new CurrencyCodeEntry("PGK", 598, 2),
@@ -273,7 +273,7 @@ namespace TRMSimulator
             new CurrencyCodeEntry("VND", 704, 2),
             new CurrencyCodeEntry("VUV", 548, 0),
             new CurrencyCodeEntry("WST", 882, 2),
-            new CurrencyCodeEntry("XAF", 950, 2),
+            new CurrencyCodeEntry("XAF", 950, 0),
             new CurrencyCodeEntry("XCD", 951, 2),
             new CurrencyCodeEntry("XOF", 952, 0),
             new CurrencyCodeEntry("XPF", 953, 2),
@@ -563,6 +563,11 @@ namespace TRMSimulator
                 so.workSocket.EndSend(result);
             }
             catch (ObjectDisposedException)
+            {
+                client.OnSocketEvent(FD_ERROR, 0);
+                return;
+            }
+            catch (SocketException)
             {
                 client.OnSocketEvent(FD_ERROR, 0);
                 return;
