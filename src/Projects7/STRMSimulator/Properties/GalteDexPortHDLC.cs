@@ -41,7 +41,7 @@ namespace TRMSimulator
         private SerialPort com;
 
         byte[] receiveBuffer = new byte[HDLC_MAX_FRAME_SIZE];
-        byte[] sendBuffer = new byte[HDLC_MAX_FRAME_SIZE + 10];
+        byte[] sendBuffer = new byte[2 * HDLC_MAX_FRAME_SIZE + 10];
         byte[] rrBuffer = new byte[10];
 
         Thread receiveThread;
@@ -522,6 +522,7 @@ namespace TRMSimulator
                     IntoSendBuffer((byte)((fcs >> 8) & 0x00FF));
                     sendBuffer[iSendBuffer++] = HDLC_FLAG;
 
+                    eventReceiveReady.Reset();
                     for (n = 0; n < 3; n++)
                     {
                         mutexComWrite.WaitOne();
