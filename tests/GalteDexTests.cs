@@ -311,6 +311,25 @@ namespace TRMSimulator.Tests
         }
 
         [Fact]
+        public void SystemInformationCarriesTheReceiptHeaderUnchanged()
+        {
+            StartDriver();
+            string header = Terminal.Ui(() => EFTSettings.headerline1);
+            Terminal.Ui(() => EFTSettings.headerline1 = "Café Zürich");
+            try
+            {
+                GalteDexMessage info = Exchange(Request(false, GalteDexEnums.FunctionGroup.Status, (int)GalteDexEnums.StatusFunctions.SystemInformation));
+                Assert.True(info.ReadContainerDown(V.ConfigData));
+                Assert.True(info.ReadContainerDown(V.ReceiptHeader));
+                Assert.Equal("Café Zürich", info.ReadString((V)info.containerValueTag));
+            }
+            finally
+            {
+                Terminal.Ui(() => EFTSettings.headerline1 = header);
+            }
+        }
+
+        [Fact]
         public void CommitThatComesTooLateIsRefused()
         {
             MsgData purchase = StartPurchase();

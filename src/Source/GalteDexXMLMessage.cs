@@ -32,7 +32,7 @@ namespace TRMSimulator
             readMessageClass = MessageDataClass.Illegal;
             try
             {
-                string tmp = Encoding.ASCII.GetString(msg);
+                string tmp = Encoding.UTF8.GetString(msg);
                 DebugPrint.Print(14,"ReadXMLMessage: {0}", tmp);
                 xmlDocRead = new XmlDocument();
                 xmlDocRead.XmlResolver = null;
@@ -379,7 +379,7 @@ namespace TRMSimulator
             {
                 tmpi = tmpi / 10;
             }
-            string tmp = tmpi.ToString("F"+exp);
+            string tmp = tmpi.ToString("F"+exp, ci);
             SetAttributeString(valueTag, tmp);
         }        
         public override void InsertEnum(GalteDexEnums.Values valueTag, GalteDexEnums.EnumType et, int e)
@@ -411,7 +411,7 @@ namespace TRMSimulator
             xmlDocCreate.Save(stringWriter);
             string tmp = stringWriter.ToString();
             DebugPrint.Print(14,"CreateXMLMessage: {0}", tmp);
-            return Encoding.ASCII.GetBytes(tmp);
+            return Encoding.UTF8.GetBytes(tmp);
         }
     }
     public class StringWriterUtf8 : System.IO.StringWriter
