@@ -135,7 +135,7 @@ namespace TorteTia
         {
             get
             {
-                return m_LoyaltyInformationList.childNodes;
+                return m_LoyaltyInformationList != null ? m_LoyaltyInformationList.childNodes : new List<GalteDexLoyaltyInformation>();
             }
         }
         public List<GalteDexCardTrackData> CardTrackDatas
@@ -317,7 +317,7 @@ namespace TorteTia
             string JSString = "[";
             if (m_cardNumber != null && m_cardNumber.Length > 0)
             {
-                JSString += " CardNumber=" + m_cardNumber;
+                JSString += " CardNumber=****";
             }
             if (m_cardNumberPrintable != null && m_cardNumberPrintable.Length > 0)
             {
@@ -337,7 +337,7 @@ namespace TorteTia
             }
             if (m_cardExpiryDate != null && m_cardExpiryDate.Length > 0)
             {
-                JSString += " CardExpiryDate=" + m_cardExpiryDate;
+                JSString += " CardExpiryDate=****";
             }
             if (m_brandName != null && m_brandName.Length > 0)
             {
