@@ -84,7 +84,7 @@ namespace TorteTia
         public List<GalteDexApplication> Applications { get { return this.childNodes; } }
 
         /// <summary>This class holds a collection of currency supported </summary> 
-        public List<GalteDexCurrency> Currencies { get { return this.m_CurrencyList.childNodes; } }
+        public List<GalteDexCurrency> Currencies { get { return this.m_CurrencyList != null ? this.m_CurrencyList.childNodes : new List<GalteDexCurrency>(); } }
 
         /// <summary>Returns the Currency list </summary> 
         internal GalteDexCurrencyList CurrencyList { get { return this.m_CurrencyList; } }
