@@ -160,10 +160,10 @@ namespace TRMSimulator.Tests
         /// <summary>
         /// login, activate and a purchase that waits for its card
         /// </summary>
-        MsgData StartPurchase()
+        MsgData StartPurchase(int autoCommit = 0)
         {
             StartDriver();
-            Exchange(Login("ECR1"));
+            Exchange(Login("ECR1", false, autoCommit));
             Assert.Equal(0, Exchange(Activate()).ReadResultCode);
             MsgData purchase = Transaction(GalteDexEnums.FinTransactionFunctions.Purchase, 800);
             Deliver(purchase);
@@ -339,6 +339,17 @@ namespace TRMSimulator.Tests
             // the driver waits 20 s for the commit, then aborts the transaction
             Assert.True(Terminal.WaitFor(() => Globals.galtedexDriver.GetStateName() == "S_IDLE", 30000));
             Assert.NotEqual(0, Exchange(Transaction(GalteDexEnums.FinTransactionFunctions.Commit)).ReadResultCode);
+        }
+
+        [Fact]
+        public void AutoCommitCommitsTheApprovedPurchase()
+        {
+            MsgData purchase = StartPurchase(1);
+            PayAtTheTerminal();
+            Assert.Equal(0, Response(purchase, Captured).ReadResultCode);
+
+            // committed without a Commit from the ECR, well before the driver's 20 s run out
+            Terminal.WaitForState("S_END_COMMIT_CARD");
         }
 
         [Fact]

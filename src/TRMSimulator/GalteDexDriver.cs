@@ -1686,6 +1686,10 @@ namespace TRMSimulator
 					SendCommitResponse(msg);
 					return 2;
 				default:
+					if (EFTState.bCommitRequired == false)
+					{
+						Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, (MessageTarget) Globals.eftdrv);
+					}
 					return 1;
 			}
 		}
