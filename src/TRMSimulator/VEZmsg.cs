@@ -922,7 +922,7 @@ namespace TRMSimulator
             byte[] etx = { ETX };
             ushort crc;
 
-            if (wptr < 3)
+            if (wptr < 3 || wptr - 3 > 2000)
             {
                 return false;
             }
