@@ -318,7 +318,7 @@ namespace TRMSimulator
             SQLiteParameter p = new SQLiteParameter("@RefNumber");
             p.Value = RefNumber;
             com.Parameters.Add(p);
-            SQLiteDataReader SQLreader = com.ExecuteReader();
+            using (SQLiteDataReader SQLreader = com.ExecuteReader())
             if (SQLreader.Read())
             {
                 int BP = SQLreader.GetInt32(SQLreader.GetOrdinal("BookingPeriod"));
@@ -386,7 +386,7 @@ namespace TRMSimulator
             SQLiteParameter p = new SQLiteParameter("@RefNumber");
             p.Value = RefNumber;
             com.Parameters.Add(p);
-            SQLiteDataReader SQLreader = com.ExecuteReader();
+            using (SQLiteDataReader SQLreader = com.ExecuteReader())
             if (SQLreader.Read())
             {
                 EFTState.TrxSeqNumOriginalTrx = SQLreader.GetInt32(SQLreader.GetOrdinal("TrxSeqNum"));
