@@ -714,7 +714,11 @@ namespace TRMSimulator
         protected int TestSplitBetragAndSave(Message msg)
         {
             string edit = Globals.mainForm.GetEdit();
-            decimal userAmount = Convert.ToDecimal(edit);
+            decimal userAmount;
+            if (!decimal.TryParse(edit, out userAmount) || Math.Abs(userAmount) > int.MaxValue / 100m)
+            {
+                return 2;
+            }
             int userCents = (int)(userAmount * new decimal(100) + new decimal(0.001));
             if (userCents <= EFTmsgValues.dcrPARamount)
             {
