@@ -105,7 +105,7 @@ namespace TorteTia
             try
             {
                 return (d.Year.ToString("D4") + d.Month.ToString("D2") + d.Day.ToString("D2") + d.Hour.ToString("D2") +
-                    ":" + d.Minute.ToString("D2") + ":" + d.Second.ToString("D2"));
+                    d.Minute.ToString("D2") + d.Second.ToString("D2"));
             }
             catch (Exception)
             {
