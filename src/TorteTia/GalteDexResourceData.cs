@@ -132,7 +132,7 @@ namespace TorteTia
                 {
                     this.m_language = null;
                 }
-                bool flag = readMessage.FindFirstChild(GalteDexEnums.Values.PlaceholderItem);
+                bool flag = readMessage.FindFirstChild(GalteDexEnums.Values.PlaceholderItemList);
                 if (flag)
                 {
                     this.m_placeholderItemList = new GalteDexPlaceholderItemList(GalteDexEnums.Values.PlaceholderItemList, readMessage);
