@@ -127,7 +127,14 @@ namespace TRMSimulator
                         break;
                     }
                     // send data on serial port
-                    com.Write(buffer, 0, buffer.Length);
+                    try
+                    {
+                        com.Write(buffer, 0, buffer.Length);
+                    }
+                    catch
+                    {
+                        break;
+                    }
                     // indicate end of transmission
                     Globals.mh.MsgSendFromThread(new Message(MessageType.E_SEND_MSG_FINISHED), Globals.port);
                 }
@@ -148,6 +155,7 @@ namespace TRMSimulator
                 }
                 catch
                 {
+                    break;
                 }
             }
         }
