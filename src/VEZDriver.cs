@@ -436,7 +436,7 @@ namespace  TRMSimulator
             switch (this.state)
             {
                 case VEZDriver.StateType.S_TCP_WAIT_ACCEPT:
-                    res = (int)ProcessHandler(HandlerType.eStopTimer, msg0);
+                    res = ProcessHandler(HandlerType.eStopTimer, msg0);
                     break;
             }
             this.state = s;
@@ -444,7 +444,7 @@ namespace  TRMSimulator
             switch (s)
             {
                 case VEZDriver.StateType.S_TCP_WAIT_ACCEPT:
-                    res = (int)ProcessHandler(HandlerType.eStartTimerRetry, msg0);
+                    res = ProcessHandler(HandlerType.eStartTimerRetry, msg0);
                     break;
             }
             if (res > 0)
@@ -574,18 +574,18 @@ namespace  TRMSimulator
                                 switch (EFTState.ConnState)
                                 {
                                     case 10:
-                                        Globals.mh.MsgSend(MessageType.E_VEZ_TCP_ACCEPTED, (MessageTarget)this);
+                                        Globals.mh.MsgSend(MessageType.E_VEZ_TCP_ACCEPTED, this);
                                         break;
                                     case 11:
-                                        Globals.mh.MsgSend(MessageType.E_VEZ_TCP_CONNECTED, (MessageTarget)this);
+                                        Globals.mh.MsgSend(MessageType.E_VEZ_TCP_CONNECTED, this);
                                         break;
                                     case 99:
-                                        Globals.mh.MsgSend(MessageType.E_VEZ_TCP_REJECTED, (MessageTarget)this);
+                                        Globals.mh.MsgSend(MessageType.E_VEZ_TCP_REJECTED, this);
                                         break;
                                 }
                             }
                             else
-                                Globals.mh.MsgSend(MessageType.EFT_M_SEND_STATUS, (MessageTarget)this);
+                                Globals.mh.MsgSend(MessageType.EFT_M_SEND_STATUS, this);
                             break;
                     }
                     break;
@@ -607,14 +607,14 @@ namespace  TRMSimulator
                     ReceiveFrameAck(vmsg.FT());
                     break;
                 case 5:
-                    Globals.mh.MsgSend(MessageType.E_VEZ_RR, (MessageTarget)Globals.port);
+                    Globals.mh.MsgSend(MessageType.E_VEZ_RR, Globals.port);
                     ReceiveFrameAck(vmsg.FT());
                     break;
                 case 6:
-                    Globals.mh.MsgSend(MessageType.E_VEZ_REJ, (MessageTarget)Globals.port);
+                    Globals.mh.MsgSend(MessageType.E_VEZ_REJ, Globals.port);
                     break;
                 case 0:
-                    Globals.mh.MsgSend(MessageType.EFT_M_SEND_STATUS, (MessageTarget)this);
+                    Globals.mh.MsgSend(MessageType.EFT_M_SEND_STATUS, this);
                     break;
             }
             return (1);
@@ -734,7 +734,7 @@ namespace  TRMSimulator
         {
             if (EFTState.Receipt.Count <= EFTState.actualReceiptLine)
             {
-                Globals.mh.MsgSend(MessageType.EFT_M_EFT_PRINT_REQ_END, (MessageTarget)Globals.eftdrv);
+                Globals.mh.MsgSend(MessageType.EFT_M_EFT_PRINT_REQ_END, Globals.eftdrv);
                 return 2;
             }
             if (EFTState.Receipt.Count > EFTState.actualReceiptLine)

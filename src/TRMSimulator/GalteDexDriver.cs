@@ -821,25 +821,25 @@ namespace TRMSimulator
 				{
 					case GalteDexEnums.FinTransactionFunctions.Purchase:
 						EFTmsgValues.transactionType = EFT_XACT_TYPE.EFT_X_DEBIT;
-						Globals.mh.MsgSend(MessageType.EFT_M_XACT_REQUEST, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_XACT_REQUEST, this);
 						break;
 
 					case GalteDexEnums.FinTransactionFunctions.Credit:
 						EFTmsgValues.transactionType = EFT_XACT_TYPE.EFT_X_CREDIT;
-						Globals.mh.MsgSend(MessageType.EFT_M_XACT_REQUEST, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_XACT_REQUEST, this);
 						break;
 
 					case GalteDexEnums.FinTransactionFunctions.Reversal:
 						EFTmsgValues.transactionType = EFT_XACT_TYPE.EFT_X_REVERSAL;
-						Globals.mh.MsgSend(MessageType.EFT_M_XACT_REQUEST, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_XACT_REQUEST, this);
 						break;
 
 					case GalteDexEnums.FinTransactionFunctions.Commit:
-						Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, this);
 						break;
 
 					case GalteDexEnums.FinTransactionFunctions.Rollback:
-						Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, this);
 						break;
 
 					default:
@@ -871,20 +871,20 @@ namespace TRMSimulator
 						{
 							EFTState.bCommitRequired = true;
 						}
-						Globals.mh.MsgSend(MessageType.EFT_M_LOGIN_REQUEST, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_LOGIN_REQUEST, this);
 						break;
 
 					case GalteDexEnums.AdminFunctions.Logout:
-						Globals.mh.MsgSend(MessageType.EFT_M_LOGOUT_REQUEST, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_LOGOUT_REQUEST, this);
 						break;
 
 					case GalteDexEnums.AdminFunctions.Activate:
 						EFTmsgValues.cassier = galtedexMessage.ReadInt(GalteDexEnums.Values.UsrId);
-						Globals.mh.MsgSend(MessageType.EFT_M_OPEN_REQUEST, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_OPEN_REQUEST, this);
 						break;
 
 					case GalteDexEnums.AdminFunctions.Deactivate:
-						Globals.mh.MsgSend(MessageType.EFT_M_CLOSE_REQUEST, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_CLOSE_REQUEST, this);
 						break;
 						
 					default:
@@ -932,7 +932,7 @@ namespace TRMSimulator
 						break;
 									
 					case GalteDexEnums.StatusFunctions.TerminalStatus:
-						Globals.mh.MsgSend(MessageType.EFT_M_QUERY_STATUS, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_QUERY_STATUS, this);
 						break;
 
 					case GalteDexEnums.StatusFunctions.ApplicationInformation:
@@ -1048,13 +1048,13 @@ namespace TRMSimulator
 				{
 					case GalteDexEnums.NonFinTransactionFunctions.Cancel:
 						finish = true;
-						Globals.mh.MsgSend(MessageType.EFT_M_ABORT, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_ABORT, this);
 						break;
 
 					case GalteDexEnums.NonFinTransactionFunctions.InitTransaction:
 						EFTmsgValues.reqAmount = 0;
 						EFTmsgValues.transactionType = EFT_XACT_TYPE.EFT_X_DEBIT;
-						Globals.mh.MsgSend(MessageType.EFT_M_INIT_XACT_REQUEST, (MessageTarget) this);
+						Globals.mh.MsgSend(MessageType.EFT_M_INIT_XACT_REQUEST, this);
 						break;
 
 					default:
@@ -1096,7 +1096,7 @@ namespace TRMSimulator
 			{
 				runningCommandMsgSeqNr = galtedexMessage.readSequenceNumber;
 			}
-			Globals.mh.MsgSend(msg.type, (MessageTarget) Globals.eftdrv);
+			Globals.mh.MsgSend(msg.type, Globals.eftdrv);
 			return 1;
 		}
 
@@ -1610,7 +1610,7 @@ namespace TRMSimulator
 		{
 			if (EFTState.bCommitRequired == false)
 			{
-				Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, (MessageTarget) this);
+				Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, this);
 			}
 			return 1;
 		}
@@ -1620,13 +1620,13 @@ namespace TRMSimulator
 			if(EFTmsgValues.balanceReplyType == (int) EFT_BALR.EFT_BALR_PURCHASE_NEEDED)
 			{
 				EFTmsgValues.balanceRequestType = (int) EFT_BALRQ.EFT_BALRQ_PARTIAL_LAST;
-				Globals.mh.MsgSend(MessageType.EFT_M_BALANCE_REQUEST, (MessageTarget) Globals.eftdrv);
+				Globals.mh.MsgSend(MessageType.EFT_M_BALANCE_REQUEST, Globals.eftdrv);
 				return 1;
 			}
 			else if(EFTmsgValues.balanceReplyType == (int) EFT_BALR.EFT_BALR_PARTIAL_WAITING)
 			{
 				EFTmsgValues.balanceRequestType = (int) EFT_BALRQ.EFT_BALRQ_PARTIAL_LAST;
-				Globals.mh.MsgSend(MessageType.EFT_M_BALANCE_REQUEST, (MessageTarget) Globals.eftdrv);
+				Globals.mh.MsgSend(MessageType.EFT_M_BALANCE_REQUEST, Globals.eftdrv);
 				return 1;
 			}
 			else if(EFTmsgValues.balanceReplyType == (int) EFT_BALR.EFT_BALR_APPROVED)
@@ -1669,7 +1669,7 @@ namespace TRMSimulator
 		}
 		protected int AbortTrx(Message msg)
 		{
-			Globals.mh.MsgSend(MessageType.EFT_M_ABORT, (MessageTarget) Globals.eftdrv);
+			Globals.mh.MsgSend(MessageType.EFT_M_ABORT, Globals.eftdrv);
 			return 1;
 		}
 		protected int CommitTrx(Message msg)
@@ -1678,17 +1678,17 @@ namespace TRMSimulator
 			{
 				case GalteDexEnums.FinTransactionFunctions.Commit:
 					runningCommandMsgSeqNr = galtedexMessage.readSequenceNumber;
-					Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, (MessageTarget) Globals.eftdrv);
+					Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, Globals.eftdrv);
 					return 1;
 				case GalteDexEnums.FinTransactionFunctions.Rollback:
 					runningCommandMsgSeqNr = galtedexMessage.readSequenceNumber;
-					Globals.mh.MsgSend(MessageType.EFT_M_ABORT, (MessageTarget) Globals.eftdrv);
+					Globals.mh.MsgSend(MessageType.EFT_M_ABORT, Globals.eftdrv);
 					SendCommitResponse(msg);
 					return 2;
 				default:
 					if (EFTState.bCommitRequired == false)
 					{
-						Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, (MessageTarget) Globals.eftdrv);
+						Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, Globals.eftdrv);
 					}
 					return 1;
 			}

@@ -69,7 +69,7 @@ namespace TRMSimulator
         //State methods: declared through base class GalteDexPort
         public override bool OnEvent(Message msg)
         {
-            MessageType m = (MessageType)msg.type;
+            MessageType m = msg.type;
 
             switch (m)
             {

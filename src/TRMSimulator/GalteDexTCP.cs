@@ -259,11 +259,11 @@ namespace TRMSimulator
                 hdr[2] = (byte)'X';
                 hdr[3] = (byte)'m';
                 hdr[4] = (byte)'l';
-                hdr[5] = (byte)0;
+                hdr[5] = 0;
                 
                 if (EFTSettings.ProtocolMode == 2)
                 {
-                    hdr[5] = (byte)2;
+                    hdr[5] = 2;
                 }
                 
                 hdr[7] = (byte)(destlen % 256); destlen = destlen / 256;
@@ -346,7 +346,7 @@ namespace TRMSimulator
                         magic[4] = input[i];
                         break;
                     case 5:
-                        magic[5] = (byte)0;
+                        magic[5] = 0;
                         break;
                     case 6:
                         readLength = input[i] * 256;

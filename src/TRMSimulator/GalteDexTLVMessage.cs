@@ -239,7 +239,7 @@ namespace TRMSimulator
 		public override int SelectedReadInt ()
 		{
 			if (tlvNodeSelected != null) {
-				return (int)tlvNodeSelected.getBCD2I ();
+				return tlvNodeSelected.getBCD2I ();
 			}
 			return 0;
 		}
@@ -439,7 +439,7 @@ namespace TRMSimulator
 							break;
 						case valueType.Enumeration:
 							EnumType et = GalteDexXMLTranslation.GetValueEnum (vt);
-							sValue = GalteDexXMLTranslation.GetString (et, (int)vnode.getBCD2I ());
+							sValue = GalteDexXMLTranslation.GetString (et, vnode.getBCD2I ());
 							DebugPrint.Print ((int)LogLevel.galtedex, "{0}\t{1}: {2}", Tabs, sValueTag, sValue);
 							break;
 						}
@@ -460,7 +460,7 @@ namespace TRMSimulator
 						break;
 					case valueType.Enumeration:
 						EnumType et = GalteDexXMLTranslation.GetValueEnum (vt);
-						sValue = GalteDexXMLTranslation.GetString (et, (int)node.getBCD2I ());
+						sValue = GalteDexXMLTranslation.GetString (et, node.getBCD2I ());
 						DebugPrint.Print ((int)LogLevel.galtedex, "{0}\t{1}: {2}", Tabs, sValueTag, sValue);
 						break;
 					}

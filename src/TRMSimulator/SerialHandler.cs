@@ -66,7 +66,7 @@ namespace TRMSimulator
             }
             catch (Exception e)
             {
-                DebugPrint.Print((int)LogLevel.error, "ERROR: SerialHandler could not open port {0}", (string)e.ToString());
+                DebugPrint.Print((int)LogLevel.error, "ERROR: SerialHandler could not open port {0}", e.ToString());
                 return false;
             }
             // start receive and send threads

@@ -140,7 +140,7 @@ namespace TRMSimulator
                 { /* One ASN.1 Length byte, lenTmp = length */
                     lenTmp = c;
                 }
-                else if (c == (byte)0x81)
+                else if (c == 0x81)
                 { /* Two ASN.1 Length bytes, lenTmp = length */
                     lenTmp = containerToParse[offest++];
                 }
@@ -261,7 +261,7 @@ namespace TRMSimulator
                         }
                         else
                         {
-                            lenMultiBytes = d[i] & (byte)0x7f;
+                            lenMultiBytes = d[i] & 0x7f;
                             len = 0;
                             op = 4;
                         }
@@ -455,15 +455,15 @@ namespace TRMSimulator
                         tlvPack[tlvlen++] = (byte)wTag;
                         break;
                     case 0x06:
-                        tlvPack[tlvlen++] = (byte)0x9F;
-                        tlvPack[tlvlen++] = (byte)0x06;
+                        tlvPack[tlvlen++] = 0x9F;
+                        tlvPack[tlvlen++] = 0x06;
                         break;
                     case 0x10:
-                        tlvPack[tlvlen++] = (byte)0x50;
+                        tlvPack[tlvlen++] = 0x50;
                         break;
                     case 0x1C:
-                        tlvPack[tlvlen++] = (byte)0x9F;
-                        tlvPack[tlvlen++] = (byte)0x1C;
+                        tlvPack[tlvlen++] = 0x9F;
+                        tlvPack[tlvlen++] = 0x1C;
                         break;
                     default:
                         tlvPack[tlvlen++] = (byte)(wTag | 0x80);
@@ -475,7 +475,7 @@ namespace TRMSimulator
                 switch (wTag)
                 {
                     case 0x2A:
-                        tlvPack[tlvlen++] = (byte)0x5F;
+                        tlvPack[tlvlen++] = 0x5F;
                         break;
                     default:
                         if ((fo & (int)FieldOption.FO_CONTAINER) > 0)
@@ -486,12 +486,12 @@ namespace TRMSimulator
                             }
                             else
                             {
-                                tlvPack[tlvlen++] = (byte)0xBF;
+                                tlvPack[tlvlen++] = 0xBF;
                             }
                         }
                         else
                         {
-                            tlvPack[tlvlen++] = (byte)0x9F;
+                            tlvPack[tlvlen++] = 0x9F;
                         }
                         break;
                 }
@@ -518,12 +518,12 @@ namespace TRMSimulator
             }
             else if (datalen < 256)
             { /* Two ASN.1 Length bytes, lenTmp = length */
-                tlvPack[tlvlen++] = (byte)0x81;
+                tlvPack[tlvlen++] = 0x81;
                 tlvPack[tlvlen++] = (byte)datalen;
             }
             else
             {
-                tlvPack[tlvlen++] = (byte)0x82;
+                tlvPack[tlvlen++] = 0x82;
                 tlvPack[tlvlen++] = (byte)(datalen / 256);
                 tlvPack[tlvlen++] = (byte)(datalen % 256);
             }

@@ -595,7 +595,7 @@ namespace TRMSimulator
                             socket.Bind(driverAddress);
 
                         IPEndPoint ipep = new IPEndPoint(IPAddress.Any, 0);
-                        EndPoint endp = (EndPoint)ipep; // dummy
+                        EndPoint endp = ipep; // dummy
 
                         int len = socket.ReceiveFrom(buffer, 0, buffer.Length, SocketFlags.None, ref endp);
                         client.OnReceiveBroadcast(buffer, len, endp);

@@ -145,8 +145,8 @@ namespace TRMSimulator
 
             for(i = 0;i<srcsize;i++)
             {
-                nibbH = (byte)((byte)(srcdata[i]) >> 4);
-                nibbL = (byte)((byte)(srcdata[i]) & 0x0f);
+                nibbH = (byte)(srcdata[i] >> 4);
+                nibbL = (byte)(srcdata[i] & 0x0f);
                 //first nibble
                 nchar = NibbleToChar(nibbH);
                 if (nchar != '\0')

@@ -1147,7 +1147,7 @@ namespace TRMSimulator
                 setI2BCD(EFTmsgValues.ecrid, p, 2);
             }
             this.data.openConfirm.terminalType = 21;
-            this.data.openConfirm.cardElements = Translation.I2BCD1((int)EFTState.CardElements);
+            this.data.openConfirm.cardElements = Translation.I2BCD1(EFTState.CardElements);
             fixed (byte* p = this.data.openConfirm.ecrSeq) {
 	            setI2BCD(EFTState.ecrSeq,p,3);
             }
@@ -1537,7 +1537,7 @@ namespace TRMSimulator
             }
             fixed (byte* p = this.data.prNotification.notificationCode)
             {
-                setI2BCD((int)TLVData.Tags.EFT_S_DCC_MSG_CODE, p, 2);
+                setI2BCD(TLVData.Tags.EFT_S_DCC_MSG_CODE, p, 2);
             }
 
             TLVData tlvData = new TLVData(48, 8);
@@ -1571,7 +1571,7 @@ namespace TRMSimulator
             }
             fixed (byte* p = this.data.prNotification.notificationCode)
             {
-                setI2BCD((int)TLVData.Tags.EFT_S_PLU_MSG_CODE, p, 2);
+                setI2BCD(TLVData.Tags.EFT_S_PLU_MSG_CODE, p, 2);
             }
 
             TLVData tlvData = new TLVData(48, 8);
@@ -1620,9 +1620,9 @@ namespace TRMSimulator
             fixed (byte* p = this.data.dcResponse.ecrNumber) {
 		        setI2BCD(EFTmsgValues.ecrid2,p,2);
             }
-	        this.data.dcResponse.controlClass = (byte) EFTmsgValues.dcControlClass;
-	        this.data.dcResponse.controlCommand = (byte) EFTmsgValues.dcControlCommand;
-	        this.data.dcResponse.controlResult = (byte) EFTmsgValues.controlResult;
+	        this.data.dcResponse.controlClass = EFTmsgValues.dcControlClass;
+	        this.data.dcResponse.controlCommand = EFTmsgValues.dcControlCommand;
+	        this.data.dcResponse.controlResult = EFTmsgValues.controlResult;
         }
 
         public void setDAResponse()
@@ -1635,7 +1635,7 @@ namespace TRMSimulator
             }
 	        this.data.dcResponse.controlClass = (byte) EFTDeviceControlClass.EFT_DCC_CARD_READER;
 	        this.data.dcResponse.controlCommand = 0x30; // device access
-	        this.data.dcResponse.controlResult = (byte) EFTmsgValues.controlResult;
+	        this.data.dcResponse.controlResult = EFTmsgValues.controlResult;
 
 	        TLVData tlvData = new TLVData(48, 8);
 	        tlvData.writeTLV_String2Text(TLVData.Tags.EFT_P_ACTOR_DATA, EFTmsgValues.daData);
@@ -1675,7 +1675,7 @@ namespace TRMSimulator
                 setI2BCD(EFTmsgValues.ecrid2, p, 2);
             }
 
-            this.data.eftStatus.statusCode = (byte)StatusMsg.GetVEZCodeFromStatusCode(EFTmsgValues.errorStatusCode);
+            this.data.eftStatus.statusCode = StatusMsg.GetVEZCodeFromStatusCode(EFTmsgValues.errorStatusCode);
 
             fixed (byte* p = this.data.eftStatus.displayText)
             {
@@ -2086,12 +2086,12 @@ namespace TRMSimulator
 	        // get the ack data
 	        TLVData tlvData = prepareTLVContainerAndParse(TLVstartpos);
 	        if (tlvData != null) {
-		        if (notifcode == (int) TLVData.Tags.EFT_S_DCC_MSG_CODE) { 
+		        if (notifcode == TLVData.Tags.EFT_S_DCC_MSG_CODE) { 
 			        int ack=0;
 			        tlvData.readTLV_BCD2I(TLVData.Tags.EFT_P_DCC_FLAG , ref ack); // this TLV exists only if there are to amounts to choose
 			        EFTmsgValues.dccAckFlag = ack;
 		        }
-		        if (notifcode == (int) TLVData.Tags.EFT_S_PLU_MSG_CODE) { 
+		        if (notifcode == TLVData.Tags.EFT_S_PLU_MSG_CODE) { 
 			        int amount=0;
 			        tlvData.readTLV_BCD2I(TLVData.Tags.EFT_P_TRX_AMOUNT , ref amount); // this TLV could overwrite the original amount if PLU is required
 			        if (amount>0) {
