@@ -303,16 +303,16 @@ namespace TRMSimulator
         {
             switch (eventNr)
             {
-                case 16:
+                case SocketHandler.FD_OPEN:
                     Globals.mh.MsgSendFromThread(new Message(MessageType.E_SOCKET_OPEN), this);
                     break;
-                case 32:
+                case SocketHandler.FD_CLOSE:
                     Globals.mh.MsgSendFromThread(new Message(MessageType.E_SOCKET_CLOSED), this);
                     break;
-                case 64:
+                case SocketHandler.FD_SENDED:
                     Globals.mh.MsgSendFromThread(new Message(MessageType.E_SEND_MSG_FINISHED), this);
                     break;
-                case 255:
+                case SocketHandler.FD_ERROR:
                     Globals.mh.MsgSendFromThread(new Message(MessageType.E_ERROR), this);
                     break;
             }
