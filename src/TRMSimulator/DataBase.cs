@@ -143,45 +143,45 @@ namespace TRMSimulator
 
         public void CreateTransaction()
         {
-            string source
+            string trxType
                 = "";
             EFTState.RefNumBase++;
             switch (EFTmsgValues.transactionType)
             {
                 case EFT_XACT_TYPE.EFT_X_DEBIT:
-                    source = "debit";
+                    trxType = "debit";
                     break;
                 case EFT_XACT_TYPE.EFT_X_CREDIT:
-                    source = "credit";
+                    trxType = "credit";
                     break;
                 case EFT_XACT_TYPE.EFT_X_PREAUTH:
-                    source = "preauth";
+                    trxType = "preauth";
                     break;
                 case EFT_XACT_TYPE.EFT_X_DEBIT_PREAUT:
-                    source = "debit-preauth";
+                    trxType = "debit-preauth";
                     break;
                 case EFT_XACT_TYPE.EFT_X_REVERSAL:
                     switch (EFTState.FunctionCodeOrig)
                     {
                         case EFT_XACT_TYPE.EFT_X_DEBIT:
-                            source = "reversal-debit";
+                            trxType = "reversal-debit";
                             break;
                         case EFT_XACT_TYPE.EFT_X_CREDIT:
-                            source = "reversal-credit";
+                            trxType = "reversal-credit";
                             break;
                         case EFT_XACT_TYPE.EFT_X_PREAUTH:
-                            source = "reversal-preauth";
+                            trxType = "reversal-preauth";
                             break;
                         case EFT_XACT_TYPE.EFT_X_DEBIT_PREAUT:
-                            source = "reversal-debit-preauth";
+                            trxType = "reversal-debit-preauth";
                             break;
                         default:
-                            source = "reversal";
+                            trxType = "reversal";
                             break;
                     }
                     break;
                 default:
-                    source = "debit";
+                    trxType = "debit";
                     break;
             }
 
@@ -194,7 +194,7 @@ namespace TRMSimulator
             p.Value = EFTState.TrxSeqNum;
             com.Parameters.Add(p);
             p = new SQLiteParameter("@TrxType");
-            p.Value = source;
+            p.Value = trxType;
             com.Parameters.Add(p);
 
             if (EFTmsgValues.transactionType == EFT_XACT_TYPE.EFT_X_DEBIT_PREAUT)

@@ -704,30 +704,30 @@ namespace TRMSimulator
             EFTState.Receipt.Add("");
             int exp;
             double r;
-            string len;
-            string trnsAmount, accAmount, accCurr, code;
+            string rateFormat;
+            string localCurrency, unitFormat, currencyName, code;
             int _MAXLEN, l;
 
             int len0;
 
             foreach (Currency.DCCRateEntry e in Currency.DCCRateTable)
             {
-                trnsAmount = EFTConfig.currency1;
+                localCurrency = EFTConfig.currency1;
                 exp = Currency.getExp(e.code);
-                accAmount = "F" + exp;
+                unitFormat = "F" + exp;
                 r = (double)e.rate;
                 len0 = e.len;
-                len = "F9";
-                accCurr = e.name;
+                rateFormat = "F9";
+                currencyName = e.name;
                 _MAXLEN = 14;
-                if (accCurr.Length > _MAXLEN - 1)
+                if (currencyName.Length > _MAXLEN - 1)
                 {
-                    accCurr = accCurr.Substring(0, _MAXLEN - 2) + ".";
+                    currencyName = currencyName.Substring(0, _MAXLEN - 2) + ".";
                 }
 
                 code = e.code;
                 l = _MAXLEN;
-                s = string.Format("{0,-" + l + "}{1} {2,-5}= {3} {4}", accCurr, code, (1d).ToString(accAmount), trnsAmount, r.ToString(len));
+                s = string.Format("{0,-" + l + "}{1} {2,-5}= {3} {4}", currencyName, code, (1d).ToString(unitFormat), localCurrency, r.ToString(rateFormat));
                 EFTState.Receipt.Add(s);
             }
             EFTState.Receipt.Add("");

@@ -1507,8 +1507,8 @@ namespace TRMSimulator
 			if (EFTmsgValues.dccSelected > 0)
 			{
 				trxResp.m_AmountDcc = new GalteDexAmountDcc(EFTmsgValues.dccAmount, EFTState.cardCurrency);
-				decimal m_orgValue = Currency.Wechselkurs(EFTState.cardCurrency);
-				trxResp.m_AmountDcc.m_rate = (int) (m_orgValue * 100000);
+				decimal exchangeRate = Currency.Wechselkurs(EFTState.cardCurrency);
+				trxResp.m_AmountDcc.m_rate = (int) (exchangeRate * 100000);
 				trxResp.m_AmountDcc.m_rateExponent = 5;
 				trxResp.m_AmountDcc.m_markup = 200;
 				trxResp.m_AmountDcc.m_markupExponent = 2;

@@ -727,7 +727,7 @@ namespace TRMSimulator
         /// <param name="s">the state we want to set</param>
         private void SetStateSm(StateType s)
         {
-            int read;
+            int rc;
 
             if (state == s)
             {
@@ -741,28 +741,28 @@ namespace TRMSimulator
             switch (state)
             {
                 case StateType.S_LISTEN:
-                    read = ProcessHandler(HandlerType.eStopTimer, msg0);
+                    rc = ProcessHandler(HandlerType.eStopTimer, msg0);
                     break;
             }
 
             state = s;
 
             // Arrive state actions:
-            read = 1;
+            rc = 1;
             switch (s)
             {
                 case StateType.S_LISTEN:
-                    read = ProcessHandler(HandlerType.eStartListen, msg0);
-                    read = ProcessHandler(HandlerType.eSendUdpIfIp, msg0);
-                    read = ProcessHandler(HandlerType.eStartUdpTimer, msg0);
+                    rc = ProcessHandler(HandlerType.eStartListen, msg0);
+                    rc = ProcessHandler(HandlerType.eSendUdpIfIp, msg0);
+                    rc = ProcessHandler(HandlerType.eStartUdpTimer, msg0);
                     break;
 
                 case StateType.S_OPEN:
-                    read = ProcessHandler(HandlerType.eTestNextSendMsg, msg0);
+                    rc = ProcessHandler(HandlerType.eTestNextSendMsg, msg0);
                     break;
             }
 
-            if (read > 0)
+            if (rc > 0)
             {
                 smIdleLogFlag = 0;
             }

@@ -213,7 +213,7 @@ namespace TRMSimulator
         public bool Parse()
         {
             int op = 1;
-            int tagtmp = 0;
+            int constructed = 0;
             int tag = 0;
             int len = 0;
             int lenMultiBytes = 0;
@@ -232,7 +232,7 @@ namespace TRMSimulator
                 switch (op)
                 {
                     case 1:
-                        tagtmp = ((d[i] & 0x20) > 0) ? 1 : 0;
+                        constructed = ((d[i] & 0x20) > 0) ? 1 : 0;
                         tag = d[i] & 0x1F;
                         if (tag == 0x1f)
                         {
@@ -289,7 +289,7 @@ namespace TRMSimulator
                             }
                             else
                             {
-                                if (tagtmp > 0)
+                                if (constructed > 0)
                                 {
                                     tlv = new TLVData(tag, (int)FieldOption.FO_CONTAINER);
                                 }
@@ -298,7 +298,7 @@ namespace TRMSimulator
                                     tlv = new TLVData(tag);
                                 }
                                 tlv.SetTLVData(data, i, len);
-                                if (tagtmp > 0)
+                                if (constructed > 0)
                                 {
                                     tlv.Parse();
                                 }

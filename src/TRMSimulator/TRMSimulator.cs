@@ -353,10 +353,10 @@ namespace TRMSimulator
 
             if (fi.Exists) {
                 DCCRateTable.Clear();
-                XmlDocument dcardDoc = new XmlDocument();
+                XmlDocument ratesDoc = new XmlDocument();
                 XmlReader reader = XmlReader.Create(filename);
-                dcardDoc.Load(reader);
-                XmlElement rootNode = dcardDoc.DocumentElement;
+                ratesDoc.Load(reader);
+                XmlElement rootNode = ratesDoc.DocumentElement;
 
                 try {
                     if (rootNode.Name == "dccrates") {
@@ -417,10 +417,9 @@ namespace TRMSimulator
       public static int DCCExRate(string currency) {
           foreach (DCCRateEntry dr in DCCRateTable) {
               if (dr.code == currency) {
-                  int migui = 1;
-                  for (int mi = 0; mi < dr.len; mi++) migui *= 10;
-                  int mud = (int)(dr.rate * migui);
-                  return mud;
+                  int scale = 1;
+                  for (int i = 0; i < dr.len; i++) scale *= 10;
+                  return (int)(dr.rate * scale);
               }
           }
           return 0;

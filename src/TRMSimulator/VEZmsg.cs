@@ -2283,14 +2283,14 @@ namespace TRMSimulator
                                 tlvData.readTLV_Text2String(TLVData.Tags.EFT_S_CASHIER_LANGUAGE, ref lang);
                                 if (lang.Length == 2) { EFTState.actualLanguage = lang; }
 
-                                string card = "";
-                                tlvData.readTLV_Text2String(TLVData.Tags.EFT_P_ACTOR_DATA, ref card);
-                                if (card.Length > 2)
+                                string actorData = "";
+                                tlvData.readTLV_Text2String(TLVData.Tags.EFT_P_ACTOR_DATA, ref actorData);
+                                if (actorData.Length > 2)
                                 {
                                     try
                                     {
                                         char[] sep = { ';' };
-                                        string[] s = card.Split(sep);
+                                        string[] s = actorData.Split(sep);
 
                                         EFTmsgValues.displayText1 = Convert.ToInt32(s[0]);
                                         EFTmsgValues.displayText2 = Convert.ToInt32(s[1]);
