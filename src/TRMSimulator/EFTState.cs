@@ -305,8 +305,7 @@ namespace TRMSimulator
             get
             {
                 int iTrxRefNum = RefNumBase + 725284;
-                String trxRefNum = "45768" + iTrxRefNum.ToString("D6");
-                return trxRefNum;
+                return "45768" + iTrxRefNum.ToString("D6");
             }
         }
 
@@ -314,8 +313,7 @@ namespace TRMSimulator
         {
             get
             {
-                int iTrxSeqNum = RefNumBase + 21000000;
-                return iTrxSeqNum;
+                return RefNumBase + 21000000;
             }
         }
 

@@ -743,9 +743,7 @@ namespace TRMSimulator
 			if (EFTSettings.ProtocolMode < 2)
 				return error;
 
-			int rc = 0;
-			rc = SIXeftException.getGalteDex2CodeFromException((SIXeftException.ExceptionCodes) error);
-			return rc;
+			return SIXeftException.getGalteDex2CodeFromException((SIXeftException.ExceptionCodes) error);
 		}
 		protected int EvalConnectionMode(Message msg)
 		{

@@ -219,8 +219,7 @@ namespace TRMSimulator
                 string tmp = GalteDexXMLTranslation.GetString(GalteDexEnums.EnumType.Values, (int)valueTag);
                 try
                 {
-                    string ret = xmlNodeSelected.Attributes[tmp].Value;
-                    return ret;
+                    return xmlNodeSelected.Attributes[tmp].Value;
                 }
                 catch { }
             }
@@ -242,8 +241,7 @@ namespace TRMSimulator
             string tmp = SelectedReadString();
             try
             {
-                int ret = Convert.ToInt32(tmp);
-                return ret;
+                return Convert.ToInt32(tmp);
             }
             catch { }
             return 0;
@@ -253,8 +251,7 @@ namespace TRMSimulator
             string tmp = ReadAttributeString(valueTag);
             try
             {
-                int ret = Convert.ToInt32(tmp);
-                return ret;
+                return Convert.ToInt32(tmp);
             }
             catch { }
             return 0;

@@ -243,8 +243,7 @@ namespace TRMSimulator
                 if (TimerList[0].toRaise > DateTime.UtcNow) {
 
                     TimeSpan diff = TimerList[0].toRaise - DateTime.UtcNow;
-                    int delay = (int)diff.TotalMilliseconds;
-                    return (delay);
+                    return (int)diff.TotalMilliseconds;
                 }
                 else return (0);
             }

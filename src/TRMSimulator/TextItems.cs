@@ -70,13 +70,11 @@ namespace TRMSimulator
                 if (value.GetType().IsValueType)
                    return text;
 
-                string st;
                 int p = ((string) value).IndexOf("<BR>");
                 if (p < 0)
                     return (string) value;
 
-                st = ((string) value).Substring(0, p) + "\r\n" + ((string) value).Substring(p+4);
-				return st;
+                return ((string) value).Substring(0, p) + "\r\n" + ((string) value).Substring(p+4);
 			}
             DebugPrint.Print(2, "WARNING ControlTexts: could not find text: {0}", text);
 			return text;

@@ -633,8 +633,7 @@ namespace TRMSimulator {
         protected int ConnectSocket2(Message msg)
         {
             EFTState.ConnectionState = EFTState.ConnType.connecting;
-            String s = null;
-            s = EFTSettings.ConnectionIPString + ":" + EFTSettings.ConnectionIPPort;
+            String s = EFTSettings.ConnectionIPString + ":" + EFTSettings.ConnectionIPPort;
             if (this.sh != null) {
                 this.sh.Disconnect();
                 this.sh.Cleanup();
@@ -647,8 +646,7 @@ namespace TRMSimulator {
         protected int ConnectBroadcastSocket(Message msg)
         {
             EFTState.ConnectionState = EFTState.ConnType.broadcast;
-            String s = null;
-            s = "127.0.0.0:33333";
+            String s = "127.0.0.0:33333";
             this.sh = new SocketHandler(this, s, true, false);
             return (1);
         }
