@@ -497,14 +497,14 @@ namespace  TRMSimulator
         protected int ConnConfirm(Message msg)
         {
             VEZmsg vmsg2 = new VEZmsg();
-            Globals.port.SendFrame(2, 0, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_CC, 0, this.version, vmsg2);
             return (1);
         }
 
         protected int DisconnConfirm(Message msg)
         {
             VEZmsg vmsg2 = new VEZmsg();
-            Globals.port.SendFrame(4, 0, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_DC, 0, this.version, vmsg2);
             return (1);
         }
 
@@ -517,7 +517,7 @@ namespace  TRMSimulator
 
         private void ReceiveFrameAck(byte ft)
         {
-            if (ft == 5)
+            if (ft == (byte)VEZmsg.VEZ_FRAME_TYPE.FT_RR)
             {
                 sendFN++;
                 Globals.mh.MsgSend(MessageType.E_VEZ_RR, this);
@@ -532,22 +532,22 @@ namespace  TRMSimulator
             if (!vmsg.ValidateFrame())
             {
                 VEZmsg vmsg2 = new VEZmsg();
-                Globals.port.SendFrame(6, 0, this.version, vmsg2);
+                Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_REJ, 0, this.version, vmsg2);
                 return(0);
             }
             switch (vmsg.FT())
             {
-                case 128:
-                case 129:
+                case (byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA:
+                case (byte)VEZmsg.VEZ_FRAME_TYPE.FT_UI_DATA:
                     switch (vmsg.FT())
                     {
-                        case 128:
+                        case (byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA:
                             {
                                 if (vmsg.FN() == recvFN)
                                 {
                                     DebugPrint.Print(2, "[VEZDriver::EvalReceivedMsg] duplicate frame");
                                     VEZmsg vmsg2 = new VEZmsg();
-                                    Globals.port.SendFrame(5, 0, this.version, vmsg2);
+                                    Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_RR, 0, this.version, vmsg2);
                                 }
                                 else
                                 {
@@ -555,19 +555,19 @@ namespace  TRMSimulator
                                     if (newtype == MessageType.E_ERROR)
                                     {
                                         VEZmsg vmsg2 = new VEZmsg();
-                                        Globals.port.SendFrame(6, 0, this.version, vmsg2);
+                                        Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_REJ, 0, this.version, vmsg2);
                                     }
                                     else
                                     {
                                         this.recvFN = vmsg.FN();
                                         VEZmsg vmsg2 = new VEZmsg();
-                                        Globals.port.SendFrame(5, 0, this.version, vmsg2);
+                                        Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_RR, 0, this.version, vmsg2);
                                         Globals.mh.MsgSend(newtype, Globals.eftdrv);
                                     }
                                 }
                             }
                             break;
-                        case 129:
+                        case (byte)VEZmsg.VEZ_FRAME_TYPE.FT_UI_DATA:
                             if (this.state == StateType.S_TCP_WAIT_ACCEPT)
                             {
                                 vmsg.readConnectionMsg();
@@ -589,31 +589,31 @@ namespace  TRMSimulator
                             break;
                     }
                     break;
-                case 1:
+                case (byte)VEZmsg.VEZ_FRAME_TYPE.FT_CR:
                     ReceiveFrameAck(vmsg.FT());
                     this.recvFN = 255;
                     this.sendFN = 0;
                     this.version = vmsg.FEXT();
                     Globals.mh.MsgSend(MessageType.E_VEZ_CR, this);
                     break;
-                case 3:
+                case (byte)VEZmsg.VEZ_FRAME_TYPE.FT_DR:
                     ReceiveFrameAck(vmsg.FT());
                     this.recvFN = 255;
                     this.sendFN = 0;
                     this.version = vmsg.FEXT();
                     Globals.mh.MsgSend(MessageType.E_VEZ_DR, this);
                     break;
-                case 4:
+                case (byte)VEZmsg.VEZ_FRAME_TYPE.FT_DC:
                     ReceiveFrameAck(vmsg.FT());
                     break;
-                case 5:
+                case (byte)VEZmsg.VEZ_FRAME_TYPE.FT_RR:
                     Globals.mh.MsgSend(MessageType.E_VEZ_RR, Globals.port);
                     ReceiveFrameAck(vmsg.FT());
                     break;
-                case 6:
+                case (byte)VEZmsg.VEZ_FRAME_TYPE.FT_REJ:
                     Globals.mh.MsgSend(MessageType.E_VEZ_REJ, Globals.port);
                     break;
-                case 0:
+                case (byte)VEZmsg.VEZ_FRAME_TYPE.FT_TST:
                     Globals.mh.MsgSend(MessageType.EFT_M_SEND_STATUS, this);
                     break;
             }
@@ -624,7 +624,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setDeviceStatus();
-            Globals.port.SendFrame(129, 0, 0, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_UI_DATA, 0, 0, vmsg2);
             return (1);
         }
 
@@ -632,7 +632,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setStatus();
-            Globals.port.SendFrame(129, 0, 0, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_UI_DATA, 0, 0, vmsg2);
             return (1);
         }
 
@@ -640,7 +640,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setStatus2();
-            Globals.port.SendFrame(129, 0, 0, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_UI_DATA, 0, 0, vmsg2);
             return (1);
         }
 
@@ -648,7 +648,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setPosActionReq();
-            Globals.port.SendFrame(129, 0, 0, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_UI_DATA, 0, 0, vmsg2);
             return (1);
         }
 
@@ -656,7 +656,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setOpenResponse();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 
@@ -664,7 +664,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setXactResponse();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 
@@ -672,7 +672,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setCommitResponse();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 
@@ -680,7 +680,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setProcessNotificationDCC();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 
@@ -688,7 +688,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setProcessNotificationLoy();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 
@@ -696,7 +696,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setCloseResponse();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 
@@ -704,7 +704,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setPrintResponse();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 
@@ -712,7 +712,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setDCResponse();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 
@@ -720,7 +720,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setDAResponse();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 
@@ -741,7 +741,7 @@ namespace  TRMSimulator
             {
                 VEZmsg vmsg2 = new VEZmsg();
                 vmsg2.setPrintReq();
-                Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+                Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             }
             return 1;
         }
@@ -750,7 +750,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setErrorStatusMsg();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 
@@ -758,7 +758,7 @@ namespace  TRMSimulator
         {
             VEZmsg vmsg2 = new VEZmsg();
             vmsg2.setBalReply();
-            Globals.port.SendFrame(128, this.sendFN, this.version, vmsg2);
+            Globals.port.SendFrame((byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA, this.sendFN, this.version, vmsg2);
             return (1);
         }
 

@@ -447,7 +447,7 @@ namespace TRMSimulator
         protected int SetDCCSelectedAndSwitchPhase(Message msg)
         {
             EFTmsgValues.dccSelected = 1;
-            if (EFTmsgValues.dccFlag == 1)
+            if (EFTmsgValues.dccFlag == (int) EFT_DCC_FLAG.EFT_DCC_USED)
             {
                 return 2;
             }
@@ -462,7 +462,7 @@ namespace TRMSimulator
             }
 
             EFTmsgValues.dccSelected = 0;
-            EFTmsgValues.dccFlag = 0;
+            EFTmsgValues.dccFlag = (int) EFT_DCC_FLAG.EFT_DCC_UNUSED;
             return 2;
         }
 
@@ -476,7 +476,7 @@ namespace TRMSimulator
 
 		protected int IsInitAlso(Message msg)
 		{
-			if (EFTmsgValues.dcControlCommand == 3)
+			if (EFTmsgValues.dcControlCommand == (int) VEZmsg.EFTDeviceControlAction.EFT_DCA_TC_CONFIGINIT)
 			{
 				return 3;
 			}

@@ -295,7 +295,7 @@ namespace TRMSimulator
 			send.sequenceNumber0 = seq [0];	// sequence number
 			send.sequenceNumber1 = seq [1];
 
-			writeTlvRootContainer = new TLVElement (0x30, 8);
+			writeTlvRootContainer = new TLVElement (0x30, (int)TLVElement.FieldOption.FO_CONTAINER);
 
 			writeTlvContainer = writeTlvRootContainer;
 

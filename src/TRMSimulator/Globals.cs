@@ -592,17 +592,17 @@ namespace TRMSimulator
 
                         XmlElement times = root["Time"];
 
-                        EFTProfiles.ProfileItems[0].lowTime = Convert.ToInt32(times.Attributes["InsertMin"].Value);
-                        EFTProfiles.ProfileItems[0].highTime = Convert.ToInt32(times.Attributes["InsertMax"].Value);
+                        EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.InsertCard].lowTime = Convert.ToInt32(times.Attributes["InsertMin"].Value);
+                        EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.InsertCard].highTime = Convert.ToInt32(times.Attributes["InsertMax"].Value);
 
-                        EFTProfiles.ProfileItems[3].lowTime = Convert.ToInt32(times.Attributes["RemoveMin"].Value);
-                        EFTProfiles.ProfileItems[3].highTime = Convert.ToInt32(times.Attributes["RemoveMax"].Value);
+                        EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.RemoveCard].lowTime = Convert.ToInt32(times.Attributes["RemoveMin"].Value);
+                        EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.RemoveCard].highTime = Convert.ToInt32(times.Attributes["RemoveMax"].Value);
 
-                        EFTProfiles.ProfileItems[1].lowTime = Convert.ToInt32(times.Attributes["PressOkMin"].Value);
-                        EFTProfiles.ProfileItems[1].highTime = Convert.ToInt32(times.Attributes["PressOkMax"].Value);
+                        EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.PressOk].lowTime = Convert.ToInt32(times.Attributes["PressOkMin"].Value);
+                        EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.PressOk].highTime = Convert.ToInt32(times.Attributes["PressOkMax"].Value);
 
-                        EFTProfiles.ProfileItems[2].lowTime = Convert.ToInt32(times.Attributes["AuthMin"].Value);
-                        EFTProfiles.ProfileItems[2].highTime = Convert.ToInt32(times.Attributes["AuthMax"].Value);
+                        EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.Auth].lowTime = Convert.ToInt32(times.Attributes["AuthMin"].Value);
+                        EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.Auth].highTime = Convert.ToInt32(times.Attributes["AuthMax"].Value);
                     }
                     catch
                     {
@@ -654,35 +654,35 @@ namespace TRMSimulator
             profileElement = doc.CreateElement("Time");
 
             attributeElement = doc.CreateAttribute("InsertMin");
-            attributeElement.Value = EFTProfiles.ProfileItems[0].lowTime.ToString();
+            attributeElement.Value = EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.InsertCard].lowTime.ToString();
             profileElement.Attributes.Append(attributeElement);
 
             attributeElement = doc.CreateAttribute("InsertMax");
-            attributeElement.Value = EFTProfiles.ProfileItems[0].highTime.ToString();
+            attributeElement.Value = EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.InsertCard].highTime.ToString();
             profileElement.Attributes.Append(attributeElement);
 
             attributeElement = doc.CreateAttribute("RemoveMin");
-            attributeElement.Value = EFTProfiles.ProfileItems[3].lowTime.ToString();
+            attributeElement.Value = EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.RemoveCard].lowTime.ToString();
             profileElement.Attributes.Append(attributeElement);
 
             attributeElement = doc.CreateAttribute("RemoveMax");
-            attributeElement.Value = EFTProfiles.ProfileItems[3].highTime.ToString();
+            attributeElement.Value = EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.RemoveCard].highTime.ToString();
             profileElement.Attributes.Append(attributeElement);
 
             attributeElement = doc.CreateAttribute("PressOkMin");
-            attributeElement.Value = EFTProfiles.ProfileItems[1].lowTime.ToString();
+            attributeElement.Value = EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.PressOk].lowTime.ToString();
             profileElement.Attributes.Append(attributeElement);
 
             attributeElement = doc.CreateAttribute("PressOkMax");
-            attributeElement.Value = EFTProfiles.ProfileItems[1].highTime.ToString();
+            attributeElement.Value = EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.PressOk].highTime.ToString();
             profileElement.Attributes.Append(attributeElement);
 
             attributeElement = doc.CreateAttribute("AuthMin");
-            attributeElement.Value = EFTProfiles.ProfileItems[2].lowTime.ToString();
+            attributeElement.Value = EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.Auth].lowTime.ToString();
             profileElement.Attributes.Append(attributeElement);
 
             attributeElement = doc.CreateAttribute("AuthMax");
-            attributeElement.Value = EFTProfiles.ProfileItems[2].highTime.ToString();
+            attributeElement.Value = EFTProfiles.ProfileItems[(int)EFTProfiles.ProfileEntry.Auth].highTime.ToString();
             profileElement.Attributes.Append(attributeElement);
 
             root.AppendChild(profileElement);

@@ -746,7 +746,7 @@ namespace TRMSimulator {
 
             DebugPrint.Print(debugSM, this.vezMsgActual.raw, this.vezMsgActual.rptr);
             if (this.sh.SendData(this.vezMsgActual.raw, this.vezMsgActual.rptr)) {
-                if (this.vezMsgActual.FT() == 128)
+                if (this.vezMsgActual.FT() == (byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA)
                     return (2);
                 else
                     return (1);
@@ -768,7 +768,7 @@ namespace TRMSimulator {
             );
             DebugPrint.Print(debugSM, this.vezMsgActual.raw, this.vezMsgActual.rptr);
             if (this.serialh.SendData(this.vezMsgActual.raw, this.vezMsgActual.rptr)) {
-                if (this.vezMsgActual.FT() == 128)
+                if (this.vezMsgActual.FT() == (byte)VEZmsg.VEZ_FRAME_TYPE.FT_I_DATA)
                     return (2);
                 else
                     return (1);
@@ -860,7 +860,7 @@ namespace TRMSimulator {
                     {
                         string port = "";
                         if (tlvCon != null) {
-                            tlvCon.readTLV_Text2String(0x001C, ref tid);
+                            tlvCon.readTLV_Text2String(TLVData.Tags.EFT_S_TID, ref tid);
                             tlvCon.readTLV_Text2String(0x0280, ref port);
                             
                             if ((tid == "00000000") || (tid == EFTSettings.TID)) {

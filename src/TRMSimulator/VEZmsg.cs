@@ -1054,7 +1054,7 @@ namespace TRMSimulator
             {
                 setString2Text(this.ReaderStateVEZ, p, 2);
             }
-            TLVData tlvData = new TLVData(48, 8);
+            TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
             tlvData.writeTLV_I2BCD(TLVData.Tags.EFT_S_TRM_STATUS, this.DeviceStateVEZ);
             tlvData.writeTLV_String2Text(TLVData.Tags.EFT_S_TID, EFTSettings.TID); 
 
@@ -1068,7 +1068,7 @@ namespace TRMSimulator
             {
                 setString2Text(this.ReaderStateVEZ, p, 2);
             }
-            TLVData tlvData = new TLVData(48, 8);
+            TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
             tlvData.writeTLV_I2BCD(TLVData.Tags.EFT_S_TRM_STATUS, this.DeviceStateVEZ);
 
             this.AddTLVContainer(tlvData.getTLVData());
@@ -1092,7 +1092,7 @@ namespace TRMSimulator
                     setString2Text(this.ReaderStateVEZ, p, 2);
                 }
             }
-            TLVData tlvData = new TLVData(48, 8);
+            TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
             tlvData.writeTLV_I2BCD(TLVData.Tags.EFT_S_TRM_STATUS, this.DeviceStateVEZ2);
 
             this.AddTLVContainer(tlvData.getTLVData());
@@ -1105,7 +1105,7 @@ namespace TRMSimulator
                 setString2Text("AR", p, 2); // status code for action request
             }
 
-            TLVData tlvData = new TLVData(48, 8);
+            TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
             tlvData.writeTLV_I2BCD(TLVData.Tags.EFT_S_TRM_STATUS,EFTmsgValues.PARTRMStatus);
             tlvData.writeTLV_I2BCD(TLVData.Tags.EFT_S_REQ_TYPE, EFTmsgValues.PARReqType);
 
@@ -1161,7 +1161,7 @@ namespace TRMSimulator
                 setDateTime(System.DateTime.Now,p);
             }
 	        // add extension TLV Data
-	        TLVData tlvData = new TLVData(48, 8);
+	        TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
 
 	        tlvData.writeTLV_String2Text(TLVData.Tags.EFT_S_RECPT_HEADER_1, EFTSettings.headerline1);
 	        tlvData.writeTLV_String2Text(TLVData.Tags.EFT_S_RECPT_HEADER_2, EFTSettings.headerline2);
@@ -1272,7 +1272,7 @@ namespace TRMSimulator
 	        else {
 		        this.datasize = sizeof(VEZmsg.VEZ_AUTHORIZATION_EC);
 	        }
-	        TLVData tlvData = new TLVData(48, 8);
+	        TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
 
 	        tlvData.writeTLV_I2BCD(TLVData.Tags.EFT_P_ACTSEQ, EFTmsgValues.actseq);
 	        if (EFTState.bAuthOnline) {
@@ -1310,7 +1310,7 @@ namespace TRMSimulator
 	        }
 	        if (EFTmsgValues.dccSelected > 0) {
 		        // add DCC data to receipt
-		        TLVData dccTlvData = new TLVData(646, 8);
+		        TLVData dccTlvData = new TLVData(646, (int)TLVData.FieldOption.FO_CONTAINER);
 
 		        dccTlvData.writeTLV_I2BCD(TLVData.Tags.EFT_DCC_AMOUNT_AUTH , EFTState.AuthAmount);
 		        dccTlvData.writeTLV_I2BCD(TLVData.Tags.EFT_DCC_TRXCCY_NUMBER , Currency.getCode(EFTState.cardCurrency));
@@ -1468,7 +1468,7 @@ namespace TRMSimulator
             {
                 this.datasize = sizeof(VEZmsg.VEZ_STATUS_WITH_RECEIPT_DATA);
             }
-            TLVData tlvData = new TLVData(48, 8);
+            TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
 
             tlvData.writeTLV_I2BCD(TLVData.Tags.EFT_P_ACTSEQ, EFTmsgValues.actseq);
             if (EFTState.bAuthOnline)
@@ -1511,7 +1511,7 @@ namespace TRMSimulator
             if (EFTmsgValues.dccSelected > 0)
             {
                 // add DCC data to receipt
-                TLVData dccTlvData = new TLVData(646, 8);
+                TLVData dccTlvData = new TLVData(646, (int)TLVData.FieldOption.FO_CONTAINER);
 
                 dccTlvData.writeTLV_I2BCD(TLVData.Tags.EFT_DCC_AMOUNT_AUTH, EFTState.CommitAmount);
                 dccTlvData.writeTLV_I2BCD(TLVData.Tags.EFT_DCC_TRXCCY_NUMBER, Currency.getCode(EFTState.cardCurrency));
@@ -1540,12 +1540,12 @@ namespace TRMSimulator
                 setI2BCD(TLVData.Tags.EFT_S_DCC_MSG_CODE, p, 2);
             }
 
-            TLVData tlvData = new TLVData(48, 8);
+            TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
 
             if (EFTmsgValues.dccSelected > 0)
             {
                 // add DCC data to receipt
-                TLVData dccTlvData = new TLVData(646, 8);
+                TLVData dccTlvData = new TLVData(646, (int)TLVData.FieldOption.FO_CONTAINER);
 
                 dccTlvData.writeTLV_I2BCD(TLVData.Tags.EFT_DCC_AMOUNT_AUTH, EFTState.AuthAmount);
                 dccTlvData.writeTLV_I2BCD(TLVData.Tags.EFT_DCC_TRXCCY_NUMBER, Currency.getCode(EFTState.cardCurrency));
@@ -1574,7 +1574,7 @@ namespace TRMSimulator
                 setI2BCD(TLVData.Tags.EFT_S_PLU_MSG_CODE, p, 2);
             }
 
-            TLVData tlvData = new TLVData(48, 8);
+            TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
 
             if (EFTmsgValues.loyaltyData != null)
             {
@@ -1591,7 +1591,7 @@ namespace TRMSimulator
 		        setI2BCD(EFTmsgValues.ecrid2,p,2);
 	        }
 
-	        TLVData tlvData = new TLVData(48, 8);
+	        TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
 	        tlvData.writeTLV_String2Text(TLVData.Tags.EFT_S_TID, EFTSettings.TID);
 
 	        AddTLVContainer(tlvData.getTLVData());
@@ -1607,7 +1607,7 @@ namespace TRMSimulator
 
 	        this.data.prnResponse.printerStatus = (byte) EFTmsgValues.printerStatus;
 
-	        TLVData tlvData = new TLVData(48, 8);
+	        TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
 	        tlvData.writeTLV_String2Text(TLVData.Tags.EFT_S_TID, EFTSettings.TID);
 
 	        AddTLVContainer(tlvData.getTLVData());
@@ -1637,7 +1637,7 @@ namespace TRMSimulator
 	        this.data.dcResponse.controlCommand = 0x30; // device access
 	        this.data.dcResponse.controlResult = EFTmsgValues.controlResult;
 
-	        TLVData tlvData = new TLVData(48, 8);
+	        TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
 	        tlvData.writeTLV_String2Text(TLVData.Tags.EFT_P_ACTOR_DATA, EFTmsgValues.daData);
 
 	        AddTLVContainer(tlvData.getTLVData());
@@ -1772,7 +1772,7 @@ namespace TRMSimulator
                         {
                             setI2BCD(EFTmsgValues.balancedCard.brand.voidAmount, p, 5);
                         }
-                        TLVData tlvData = new TLVData(48, 8);
+                        TLVData tlvData = new TLVData(48, (int)TLVData.FieldOption.FO_CONTAINER);
 
                         tlvData.writeTLV_String2Text(TLVData.Tags.EFT_S_CARD_NAME, EFTmsgValues.balancedCard.brand.brandname);
                         tlvData.writeTLV_I2BCD(TLVData.Tags.EFT_S_TRXCCY_NUMBER, EFTmsgValues.balancedCard.brand.currency);
