@@ -69,10 +69,10 @@ namespace TorteTia
 
         internal static GalteDexApplication CreateIfPresent(GalteDexMessage readMessage)
         {
-            GalteDexApplication signature = new GalteDexApplication();
-            if (signature.Read(GalteDexEnums.Values.Application, readMessage) == true)
+            GalteDexApplication application = new GalteDexApplication();
+            if (application.Read(GalteDexEnums.Values.Application, readMessage) == true)
             {
-                return signature;
+                return application;
             }
 
             return null;

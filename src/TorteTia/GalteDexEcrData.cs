@@ -41,8 +41,8 @@ namespace TorteTia
                 if (readMessage.FindFirstChild(GalteDexEnums.Values.EcrInfo) == true)
                 {
 
-                    GalteDexEcrInfo signature = new GalteDexEcrInfo(GalteDexEnums.Values.EcrInfo, readMessage);
-                    this.AddTail(signature);
+                    GalteDexEcrInfo ecrInfo = new GalteDexEcrInfo(GalteDexEnums.Values.EcrInfo, readMessage);
+                    this.AddTail(ecrInfo);
                 }
                 readMessage.ReadContainerUp();
                 return true;

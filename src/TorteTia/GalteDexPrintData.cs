@@ -61,18 +61,18 @@ namespace TorteTia
 					for (; nextReceipt == true; nextReceipt = galtedexMessage.FindNextChild(GalteDexEnums.Values.Receipt))
 					{
 						galtedexMessage.ReadContainerDown();
-						GalteDexEnums.Recipients ut = (GalteDexEnums.Recipients)galtedexMessage.ReadAttributeEnum(GalteDexEnums.Values.Recipient, GalteDexEnums.EnumType.Recipients);
-						if (ut == GalteDexEnums.Recipients.Merchant)
+						GalteDexEnums.Recipients recipient = (GalteDexEnums.Recipients)galtedexMessage.ReadAttributeEnum(GalteDexEnums.Values.Recipient, GalteDexEnums.EnumType.Recipients);
+						if (recipient == GalteDexEnums.Recipients.Merchant)
 						{
 							m_MerchantReceipt =
 								galtedexMessage.ReadString((GalteDexEnums.Values)galtedexMessage.containerValueTag);
 						}
-						else if (ut == GalteDexEnums.Recipients.Cardholder)
+						else if (recipient == GalteDexEnums.Recipients.Cardholder)
 						{
 							m_CardholderReceipt =
 								galtedexMessage.ReadString((GalteDexEnums.Values)galtedexMessage.containerValueTag);
 						}
-						else if (ut == GalteDexEnums.Recipients.Both)
+						else if (recipient == GalteDexEnums.Recipients.Both)
 						{
 							m_MerchantReceipt =
 								galtedexMessage.ReadString((GalteDexEnums.Values)galtedexMessage.containerValueTag);
@@ -85,11 +85,11 @@ namespace TorteTia
 				}
 				else
 				{
-					GalteDexEnums.Recipients ut = (GalteDexEnums.Recipients)galtedexMessage.ReadAttributeEnum(GalteDexEnums.Values.Recipient, GalteDexEnums.EnumType.Recipients);
-					if (ut == GalteDexEnums.Recipients.Merchant)
+					GalteDexEnums.Recipients recipient = (GalteDexEnums.Recipients)galtedexMessage.ReadAttributeEnum(GalteDexEnums.Values.Recipient, GalteDexEnums.EnumType.Recipients);
+					if (recipient == GalteDexEnums.Recipients.Merchant)
 						m_MerchantReceipt =
 							galtedexMessage.ReadString((GalteDexEnums.Values)galtedexMessage.containerValueTag);
-					else if (ut == GalteDexEnums.Recipients.Cardholder)
+					else if (recipient == GalteDexEnums.Recipients.Cardholder)
 						m_CardholderReceipt =
 							galtedexMessage.ReadString((GalteDexEnums.Values)galtedexMessage.containerValueTag);
 					galtedexMessage.ReadContainerUp();
