@@ -31,7 +31,7 @@ namespace TorteTia {
         public int msgSequenceNumber;
 
         /// <summary>
-        /// Returns the Protocol Type used as defined in enum GalteDexProtolcol
+        /// Returns the Protocol Type used as defined in enum ProtocolTypes
         /// </summary>
         public ProtocolTypes ProtocolType { get { return protocolType; } }
         /// <summary>
@@ -230,9 +230,9 @@ namespace TorteTia {
         }
         /// <summary>
         /// Inserts a new message element with the name: String: given by valueTag as the value
-        /// The value of the new element is created according to the values type in the enumeration defined in <GalteDexValuesType>
-        /// and stored in the created message with respect to the values value defined in the enumeration <GalteDexValues>
-        /// Checks that the value type given by valueTag in <GalteDexValuesType> is valType String.
+        /// The value of the new element is created according to the values type in the enumeration defined in <GalteDexEnums.valueType>
+        /// and stored in the created message with respect to the values value defined in the enumeration <GalteDexEnums.Values>
+        /// Checks that the value type given by valueTag in <GalteDexEnums.valueType> is valType String.
         /// No other check is performed. It is assured by subclasses implementing this function that the 
         /// insertion of a string is allowed, otherwise return an error message.
         /// </summary>
@@ -261,7 +261,7 @@ namespace TorteTia {
         /// </summary>
         /// <param name="valueTag">defines the name of the element</param>
         /// <param name="e">defines the integer value of the element according to the 
-        /// value type given as (as of <GalteDexValuesType>) and and the value as defined in <GalteDexValues>).</param>
+        /// value type given as (as of <GalteDexEnums.valueType>) and and the value as defined in <GalteDexEnums.Values>).</param>
         public virtual void InsertEnum(GalteDexEnums.Values valueTag, GalteDexEnums.EnumType et, int e) {
         }
         /// <summary>
@@ -304,8 +304,8 @@ namespace TorteTia {
         /// </summary>
         /// <param name="valueTag">defines the name of the attribute.</param>
         /// <param name="e">defines the int value of the attribute according to the 
-        /// valType defined in the enumeration given as a parameter <GalteDexValuesType> and the value is defined in the enumeration
-        /// given as a parameter <GalteDexValues>.</param>
+        /// valType defined in the enumeration given as a parameter <GalteDexEnums.valueType> and the value is defined in the enumeration
+        /// given as a parameter <GalteDexEnums.Values>.</param>
         public virtual void SetAttributeEnum(GalteDexEnums.Values valueTag, GalteDexEnums.EnumType et, int e) {
         }
         /// <summary>
@@ -316,7 +316,7 @@ namespace TorteTia {
             return null;
         }
         // for creating messages
-        public int containerValueTag = 512;
+        public int containerValueTag = (int)GalteDexEnums.Values.ContainerValue;
 
         // Helper
         public virtual bool ReadContainerDown(GalteDexEnums.Values valueTag) {
