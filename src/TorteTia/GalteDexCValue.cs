@@ -699,28 +699,28 @@ namespace TorteTia
             {
                 if (EFTFeatures.ProtocolLevel < 2)
                 {
-                    if (transactinStat == 10)
+                    if (transactinStat == (int)GalteDexEnums.TransactionStatus.ApplicationSelected)
                     {
-                       transactinStat = 3;
+                       transactinStat = (int)GalteDexEnums.TransactionStatus.ApplicationSelection;
                     }
-                    if (transactinStat == 11)
+                    if (transactinStat == (int)GalteDexEnums.TransactionStatus.WaitForCard)
                     {
-                        transactinStat = 1;
+                        transactinStat = (int)GalteDexEnums.TransactionStatus.Idle;
                     }
                 }
                 else
                 {
-                    if (transactinStat== 3)
+                    if (transactinStat == (int)GalteDexEnums.TransactionStatus.ApplicationSelection)
                     {
-                        transactinStat = 10;
+                        transactinStat = (int)GalteDexEnums.TransactionStatus.ApplicationSelected;
                     }
                 }
             }
             else
             {
-                if (transactinStat == 3)
+                if (transactinStat == (int)GalteDexEnums.TransactionStatus.ApplicationSelection)
                 {
-                    transactinStat = 10;
+                    transactinStat = (int)GalteDexEnums.TransactionStatus.ApplicationSelected;
                 }
             }
             galtedexMessage.InsertEnum(GalteDexEnums.Values.TransactionStatus, transactinStat);
@@ -770,9 +770,9 @@ namespace TorteTia
                 m_CardReaderStatus = (GalteDexEnums.CardReaderStatus)valInt;
             }
             valInt = galtedexMessage.ReadEnum(GalteDexEnums.Values.TransactionStatus);
-            if (valInt == 3)
+            if (valInt == (int)GalteDexEnums.TransactionStatus.ApplicationSelection)
             {
-                valInt = 10;
+                valInt = (int)GalteDexEnums.TransactionStatus.ApplicationSelected;
             }
             if (valInt != (int)m_TransactionStatus)
             {
@@ -780,14 +780,14 @@ namespace TorteTia
                 m_TransactionStatus = (GalteDexEnums.TransactionStatus)valInt;
             }
             valInt = galtedexMessage.ReadEnum(GalteDexEnums.Values.SleepModeStatus);
-            if (valInt == 1)
+            if (valInt == (int)GalteDexEnums.SleepModeStatus.EnteringSleep)
             {
                m_hasStatusChanged = true;
                m_SleepModeStatus = GalteDexEnums.SleepModeStatus.Sleeping;
             }
             else
             {
-                if (valInt == 2)
+                if (valInt == (int)GalteDexEnums.SleepModeStatus.WakingUp)
                 {
                     m_hasStatusChanged = true;
                     m_SleepModeStatus = GalteDexEnums.SleepModeStatus.Awake;

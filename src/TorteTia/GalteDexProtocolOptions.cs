@@ -11,7 +11,7 @@ namespace TorteTia
 
 		internal int m_AutoCommit;
 		internal int m_CommitTimeout = 60;
-		internal int m_Guides = 1 + 4 + 8;
+		internal int m_Guides = (int)(GalteDexEnums.GuidesFormat.Finance | GalteDexEnums.GuidesFormat.Petrol | GalteDexEnums.GuidesFormat.Gastro);
 
 		internal int m_AutoProceed = 1;
 

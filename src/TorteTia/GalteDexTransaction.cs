@@ -102,31 +102,31 @@ namespace TorteTia {
             {
                 if (m_TransRef != null)
                 {
-                    if (galtedexMessage.createFunction == 3)
+                    if (galtedexMessage.createFunction == (int)GalteDexEnums.FinTransactionFunctions.Reversal)
                         galtedexMessage.SetAttributeString(GalteDexEnums.Values.TransRef, m_TransRef);
                 }
-                else if (m_TransSeq != null && galtedexMessage.createFunction == 3)
+                else if (m_TransSeq != null && galtedexMessage.createFunction == (int)GalteDexEnums.FinTransactionFunctions.Reversal)
                     galtedexMessage.SetAttributeString(GalteDexEnums.Values.TransRef, m_TransSeq);
             }
             else
             {
                 if (m_TransRef != null)
                 {
-                    if (galtedexMessage.createFunction == 2)
+                    if (galtedexMessage.createFunction == (int)GalteDexEnums.FinTransactionFunctions.Credit)
                         galtedexMessage.SetAttributeString(GalteDexEnums.Values.TransRef, m_TransRef);
                 }
 
-                if (m_TransSeq != null && galtedexMessage.createFunction == 3)
+                if (m_TransSeq != null && galtedexMessage.createFunction == (int)GalteDexEnums.FinTransactionFunctions.Reversal)
                     galtedexMessage.SetAttributeString(GalteDexEnums.Values.TransSeq, m_TransSeq);
             }
 
-            if (m_TrxOriginalDate != null && (galtedexMessage.createFunction == 2 || galtedexMessage.createFunction == 10))
+            if (m_TrxOriginalDate != null && (galtedexMessage.createFunction == (int)GalteDexEnums.FinTransactionFunctions.Credit || galtedexMessage.createFunction == (int)GalteDexEnums.FinTransactionFunctions.AuthorizeCredit))
                 galtedexMessage.SetAttributeString(GalteDexEnums.Values.TrxOriginalDate, m_TrxOriginalDate);
 
-            if (m_DccAllowed != 1 && galtedexMessage.createFunction == 1)
+            if (m_DccAllowed != 1 && galtedexMessage.createFunction == (int)GalteDexEnums.FinTransactionFunctions.Purchase)
                 galtedexMessage.SetAttributeInt(GalteDexEnums.Values.DccAllowed, m_DccAllowed);
 
-            if (m_PartialApprovalAllowed != 0 && galtedexMessage.createFunction == 1)
+            if (m_PartialApprovalAllowed != 0 && galtedexMessage.createFunction == (int)GalteDexEnums.FinTransactionFunctions.Purchase)
                 galtedexMessage.SetAttributeInt(GalteDexEnums.Values.PartialApprovalAllowed, m_PartialApprovalAllowed);
 
             if (m_EcrSeqCounter > 0)

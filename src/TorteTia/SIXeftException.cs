@@ -745,7 +745,7 @@ namespace TorteTia
         {
             switch (exceptionCode)
             {
-                case (int)0: return "";
+                case (int)ExceptionCodes.EFT_E_SUCCESS: return "";
                 case (int)ExceptionCodes.EFT_E_DATA_LINK_TIMEOUT: // 101
                     if (lang == (int)eExceptionLanguage.de) return "Zeit&#252;berlauf der Datenverbindung";
                     if (lang == (int)eExceptionLanguage.fr) return "Time-out de la liaison de donn&#233;es";
