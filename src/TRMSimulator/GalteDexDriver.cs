@@ -1608,7 +1608,7 @@ namespace TRMSimulator
 		{
 			if (EFTState.bCommitRequired == false)
 			{
-				Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, this);
+				Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, Globals.eftdrv);
 			}
 			return 1;
 		}
@@ -1684,10 +1684,6 @@ namespace TRMSimulator
 					SendCommitResponse(msg);
 					return 2;
 				default:
-					if (EFTState.bCommitRequired == false)
-					{
-						Globals.mh.MsgSend(MessageType.EFT_M_COMMIT, Globals.eftdrv);
-					}
 					return 1;
 			}
 		}
