@@ -845,6 +845,9 @@ namespace TRMSimulator {
             VEZmsg receiveMsg = new VEZmsg();
             DebugPrint.Print(debugSM, "broadcast received from IP " + ((VEZmsg.VEZ_BROADCAST)msg.data).ip);
             DebugPrint.Print(debugSM, ((VEZmsg.VEZ_BROADCAST)msg.data).data, ((VEZmsg.VEZ_BROADCAST)msg.data).data.Length);
+            if (((VEZmsg.VEZ_BROADCAST)msg.data).data.Length > 2000) {
+                return (1);
+            }
 
             fixed (byte* pData = receiveMsg.data.bin) {
                 for (int i = 0; i < (((VEZmsg.VEZ_BROADCAST)msg.data).data.Length); i++) {
