@@ -36,9 +36,9 @@ namespace TorteTia
             if (readMessage.ReadContainerDown(GalteDexEnums.Values.EcrData) == true)
             {
                 //
-                // Extract the associated EcrInfo.
+                // Extract the associated EcrInfo elements.
                 //
-                if (readMessage.FindFirstChild(GalteDexEnums.Values.EcrInfo) == true)
+                for (bool found = readMessage.FindFirstChild(GalteDexEnums.Values.EcrInfo); found; found = readMessage.FindNextChild(GalteDexEnums.Values.EcrInfo))
                 {
 
                     GalteDexEcrInfo ecrInfo = new GalteDexEcrInfo(GalteDexEnums.Values.EcrInfo, readMessage);

@@ -101,7 +101,7 @@ namespace TorteTia
         internal override bool Read(GalteDexEnums.Values valueTag, GalteDexMessage readMessage)
         {
             this.m_valueTag = valueTag;
-            if (readMessage.ReadContainerDown(valueTag))
+            if (readMessage.SelectedGetTag() == valueTag ? readMessage.ReadContainerDown() : readMessage.ReadContainerDown(valueTag))
             {
                 this.m_ecrInfoType =
                     (GalteDexEnums.EcrInfoType)readMessage.ReadAttributeEnum(
