@@ -282,6 +282,7 @@ namespace TRMSimulator.Tests
             Assert.Equal(1250, Terminal.Ui(() => EFTmsgValues.reqAmount));
             Assert.Equal("CHF", Terminal.Ui(() => EFTmsgValues.amountCurrency));
             Assert.Equal("4711", Terminal.Ui(() => EFTState.RefNumber));
+            Assert.False(Read(Login("ECR1", tlv)).Select(V.TransactionData), "an absent element is selected");
         }
 
         [Fact]

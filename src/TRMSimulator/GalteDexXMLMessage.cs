@@ -96,7 +96,7 @@ namespace TRMSimulator
                     tmp = "galtedex:"+tmp;
                     xmlNodeSelected = xmlElRead.SelectSingleNode(tmp, nsmgr);
                 }
-                return true;
+                return xmlNodeSelected != null;
             }
             catch (Exception) { }
             xmlNodeSelected = null;
